@@ -149,7 +149,7 @@ namespace TimeTracker.Core
         {
             get
             {
-                return (TimePersDiariesTransactionResults.Where(i => i.WageGrp != Data.WageGroup.Absence));
+                return (TimePersDiariesTransactionResults.Where(i => i.WageGrp != WageGroup.Absence));
             }
         }
 
@@ -166,16 +166,16 @@ namespace TimeTracker.Core
                 return (TimePersDiariesTransactionResults.Where(i => 
 
                     // General work time types that count towards presence time
-                    (((i.WageGrp == Data.WageGroup.Normal || i.WageGrp == Data.WageGroup.Overtime || i.WageGrp == Data.WageGroup.BalanceAccrual ||
-                      i.WageGrp == Data.WageGroup.BalanceWithdrawal || i.WageGrp == Data.WageGroup.ExtraTime) && 
-                        (i.TransactionType == Data.TimePersResultType.Calculated || i.TransactionType == Data.TimePersResultType.Generated ||
-                         i.TransactionType == Data.TimePersResultType.Manually ||
-                     (i.WageGrp == Data.WageGroup.Normal && i.TransactionType != Data.TimePersResultType.Balance))) ||
+                    (((i.WageGrp == WageGroup.Normal || i.WageGrp == WageGroup.Overtime || i.WageGrp == WageGroup.BalanceAccrual ||
+                      i.WageGrp == WageGroup.BalanceWithdrawal || i.WageGrp == WageGroup.ExtraTime) && 
+                        (i.TransactionType == TimePersResultType.Calculated || i.TransactionType == TimePersResultType.Generated ||
+                         i.TransactionType == TimePersResultType.Manually ||
+                     (i.WageGrp == WageGroup.Normal && i.TransactionType != TimePersResultType.Balance))) ||
 
                      // Special types of additional time that count towards presence time
-                     i.TransactionType == Data.TimePersResultType.Additional && (
-                         i.WageGrp == Data.WageGroup.Normal || i.WageGrp == Data.WageGroup.Overtime || 
-                         i.WageGrp == Data.WageGroup.BalanceAccrual || i.WageGrp == Data.WageGroup.ExtraTime
+                     i.TransactionType == TimePersResultType.Additional && (
+                         i.WageGrp == WageGroup.Normal || i.WageGrp == WageGroup.Overtime || 
+                         i.WageGrp == WageGroup.BalanceAccrual || i.WageGrp == WageGroup.ExtraTime
                     )) &&
 
                     // All of the entries but exclude items with zero hours
@@ -187,7 +187,7 @@ namespace TimeTracker.Core
         {
             get
             {
-                return (TimePersDiariesTransactionResults.Where(i => i.WageGrp == Data.WageGroup.Absence));
+                return (TimePersDiariesTransactionResults.Where(i => i.WageGrp == WageGroup.Absence));
             }
         }
 
@@ -392,7 +392,7 @@ namespace TimeTracker.Core
                 // Balance withdrawals are subtracted and everything else is added. For example,
                 // Normal 8 and BalanceWithdrawal 1 give 7.
                 if (HasPresHours)
-                    return PresResults.Sum(i => i.WageGrp != Data.WageGroup.BalanceWithdrawal ? i.WageHours ?? 0 : - (i.WageHours ?? 0));
+                    return PresResults.Sum(i => i.WageGrp != WageGroup.BalanceWithdrawal ? i.WageHours ?? 0 : - (i.WageHours ?? 0));
                 else
                     return 0;
             }

@@ -248,6 +248,49 @@ namespace TimeTracker.Core
             this.UnConfirmDays(this.Calendar.SelectedDays);
         }
 
+        /// <summary>
+        /// Confirms the days with one server call per unbroken run of days, in date order, then
+        /// reloads the calendar so that the queued transition shows.
+        /// </summary>
+        public async Task ConfirmDays(IEnumerable<TimeTrackerDay> days)
+        {
+            foreach (var run in GetDayRuns(days))
+            {
+                await this.DataHandler.ConfirmDays(this.Data.Employee.CompanyId, this.Data.Employee.EmpNo, run.First(), run.Last());
+            }
+            await this.UpdateCalendar();
+        }
+
+        /// <summary>
+        /// Mirror of ConfirmDays that unconfirms the days.
+        /// </summary>
+        public async Task UnConfirmDays(IEnumerable<TimeTrackerDay> days)
+        {
+            foreach (var run in GetDayRuns(days))
+            {
+                await this.DataHandler.UnConfirmDays(this.Data.Employee.CompanyId, this.Data.Employee.EmpNo, run.First(), run.Last());
+            }
+            await this.UpdateCalendar();
+        }
+
+        private static IEnumerable<List<DateTime>> GetDayRuns(IEnumerable<TimeTrackerDay> days)
+        {
+            var run = new List<DateTime>();
+            foreach (DateTime day in days.OrderBy(i => (DateTime)i))
+            {
+                if (run.Count > 0 && (day - run.Last()).TotalDays != 1)
+                {
+                    yield return run;
+                    run = new List<DateTime>();
+                }
+                run.Add(day);
+            }
+            if (run.Count > 0)
+            {
+                yield return run;
+            }
+        }
+
         public void Initialize()
         {
             // Blocks until the first calendar load completes, so day states are filled before

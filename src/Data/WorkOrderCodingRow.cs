@@ -2,7 +2,6 @@ using System;
 using Ifs.Uma.Data;
 using Ifs.Uma.Data.Transitions;
 using Ifs.Uma.Data.Indexes;
-using TimeTracker.Data.Services;
 using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using TimeTracker.Core;

@@ -23,7 +23,6 @@ using TimeTracker.Localisation;
 using Resources = Ifs.Uma.UI.Properties.Resources;
 using Ifs.Uma.Utility.Compatibility;
 using TimeTracker.Core.Helpers;
-using Category = TimeTracker.Data.Category;
 
 #endregion
 
@@ -212,7 +211,7 @@ namespace TimeTracker.Core.Forms
 
       private async Task<bool> CanDeleteItem()
       {
-         return await _dialogService.Confirm(null, TimeTracker.Localisation.Resources.DeleteEntryConfirm, TimeTracker.Localisation.Resources.Delete, ConfirmationType.OkCancel);
+         return await _dialogService.Confirm(null, TimeTracker.Localisation.Resources.DeleteEntryConfirm, TimeTracker.Localisation.Resources.Delete, ConfirmationType.OKCancel);
       }
 
       protected override Form OnSetupForm()
@@ -302,7 +301,7 @@ namespace TimeTracker.Core.Forms
             _syncMismatch = serverResult != null;
          }
 
-         var editState = FieldEditState.Read;
+         var editState = FieldEditState.ReadOnly;
 
          if(result == null)
          {
@@ -332,10 +331,10 @@ namespace TimeTracker.Core.Forms
          _stateField.IsVisible = editState != FieldEditState.Add;
          // A transition edit is always editable. Otherwise the parent decides, and a refused
          // record becomes read-only.
-         Form.EditState = _parameters.IsTransitionEdit ? FieldEditState.Edit : _parameters.VM.Parent.CanEditRecord(result) ? editState : FieldEditState.Read;
+         Form.EditState = _parameters.IsTransitionEdit ? FieldEditState.Edit : _parameters.VM.Parent.CanEditRecord(result) ? editState : FieldEditState.ReadOnly;
          // This overrides the line above. Confirmed, approved and submitted requests are always
          // read-only, even in a transition edit.
-         Form.EditState = result.AbsenceState.In(AbsenceStates.Confirmed, AbsenceStates.Approved, AbsenceStates.Submitted) ? FieldEditState.Read : Form.EditState;
+         Form.EditState = result.AbsenceState.In(AbsenceStates.Confirmed, AbsenceStates.Approved, AbsenceStates.Submitted) ? FieldEditState.ReadOnly : Form.EditState;
          Form.ClearValidation();
          HolidayRequestResult = result;
          // Cleared after the row is assigned, since attaching the row can raise change

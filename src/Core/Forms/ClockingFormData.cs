@@ -955,8 +955,8 @@ namespace TimeTracker.Core.Forms
             // editing turned off, so that rule wins over both.
             Form.EditState = _parameters.IsTransitionEdit
                 ? FieldEditState.Edit
-                : (_parameters.Single.Parent.CanEditRecord(diaryClockingRow) ? state : FieldEditState.Display);
-            Form.EditState = !_parameters.Single.Day.EnableDayEditOptions ? FieldEditState.Display : Form.EditState;
+                : (_parameters.Single.Parent.CanEditRecord(diaryClockingRow) ? state : FieldEditState.ReadOnly);
+            Form.EditState = !_parameters.Single.Day.EnableDayEditOptions ? FieldEditState.ReadOnly : Form.EditState;
 
             Form.ClearValidation();
 

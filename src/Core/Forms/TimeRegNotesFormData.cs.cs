@@ -218,7 +218,7 @@ namespace TimeTracker.Core.Forms
                     CompanyId = _parameters.Single.Employee.CompanyId,
                     EmpNo = _parameters.Single.Employee.EmpNo
                 };
-                editState = FieldEditState.Create;
+                editState = FieldEditState.Add;
             }
 
             // Drops tracked changes from a previous load, cancel or save before the fresh row is
@@ -227,9 +227,9 @@ namespace TimeTracker.Core.Forms
 
             // Pending changes are always editable; otherwise the parent decides, falling back to
             // view only.
-            Form.EditState = _parameters.IsTransitionEdit ? FieldEditState.Edit : _parameters.Single.Parent.CanEditRecord(note) ? editState : FieldEditState.View;
+            Form.EditState = _parameters.IsTransitionEdit ? FieldEditState.Edit : _parameters.Single.Parent.CanEditRecord(note) ? editState : FieldEditState.ReadOnly;
             // A day without edit options forces view mode, overriding the line above.
-            Form.EditState = !_parameters.Single.Day.EnableDayEditOptions ? FieldEditState.View : Form.EditState;
+            Form.EditState = !_parameters.Single.Day.EnableDayEditOptions ? FieldEditState.ReadOnly : Form.EditState;
             
             Form.ClearValidation();
             Note = note;

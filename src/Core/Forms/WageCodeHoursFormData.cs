@@ -184,7 +184,7 @@ namespace TimeTracker.Core.Forms
 
         private async Task<bool> CanDeleteNote()
         {
-            bool confirmed = await _dialogService.Confirm(null, Resources.DeleteEntryConfirm, Resources.Delete, ConfirmationType.OkCancel);
+            bool confirmed = await _dialogService.Confirm(null, Resources.DeleteEntryConfirm, Resources.Delete, ConfirmationType.OKCancel);
 
             return confirmed;
         }
@@ -277,10 +277,10 @@ namespace TimeTracker.Core.Forms
 
             // Transition edits always open editable; otherwise the parent decides per row, and a
             // row it refuses drops to read-only even when new.
-            this.Form.EditState = _parameters.IsTransitionEdit ? FieldEditState.Edit : _parameters.Single.Parent.CanEditRecord(row) ? state : FieldEditState.Read;
+            this.Form.EditState = _parameters.IsTransitionEdit ? FieldEditState.Edit : _parameters.Single.Parent.CanEditRecord(row) ? state : FieldEditState.ReadOnly;
             // Applied after the line above, so a day with edit options disabled forces read-only
             // regardless of transition or parent rules.
-            this.Form.EditState = _parameters.Single.Day.EnableDayEditOptions ? this.Form.EditState : FieldEditState.Read;
+            this.Form.EditState = _parameters.Single.Day.EnableDayEditOptions ? this.Form.EditState : FieldEditState.ReadOnly;
             this.Form.ClearValidation();
             this.DiaryResult = row;
             

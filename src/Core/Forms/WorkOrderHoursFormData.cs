@@ -15,7 +15,6 @@ using TimeTracker.Core.Helpers;
 using Ifs.Uma.Database;
 using TimeTracker.Core.Interfaces;
 using System.Threading.Tasks;
-using TimeTracker.Core.Diagnostics;
 using TimeTracker.Core.Parameters;
 using TimeTracker.Data;
 using Ifs.Uma.UI.Forms;
@@ -189,7 +188,7 @@ namespace TimeTracker.Core.Forms
             {
                 // Delete is offered only for an existing record in Update state. Transition edits
                 // cannot be deleted from here, although OnDeleteAsync can still handle them.
-                return Form.EditState == FieldEditState.Update && !_parameters.IsTransitionEdit;
+                return Form.EditState == FieldEditState.Edit && !_parameters.IsTransitionEdit;
             }
         }
 
@@ -215,7 +214,7 @@ namespace TimeTracker.Core.Forms
         protected override async Task OnSaveChangesAsync()
         {
                 // generate new TransactionId
-                if (Form.EditState == FieldEditState.Insert)
+                if (Form.EditState == FieldEditState.Add)
                     WorkOrderResult.TransactionId = (_parameters.Single.Parent.Data.WorkOrderCodings?.Select(i => i.TransactionId)).TempSequenceNumber();
 
                 await _updateHandler.SubmitChangesAsync();
@@ -406,7 +405,7 @@ namespace TimeTracker.Core.Forms
                 _syncMismatch = codingRow != null;
             }
 
-            var insertState = FieldEditState.Update;
+            var insertState = FieldEditState.Edit;
 
             if (row == null)  // create new if null
             {
@@ -422,7 +421,7 @@ namespace TimeTracker.Core.Forms
                     TransactionDate = single.Day,
                 };
 
-                insertState = FieldEditState.Insert;  // keep record even if it is "empty" / reverted back to "initial" state
+                insertState = FieldEditState.Add;  // keep record even if it is "empty" / reverted back to "initial" state
             }
 
             // Drops changes still pending on the previous row before the new row is attached.
@@ -431,12 +430,12 @@ namespace TimeTracker.Core.Forms
 
             // Transition edits are always opened in Update state. Otherwise a row that
             // CanEditRecord rejects is Disabled, and a new row goes into Insert state.
-            Form.EditState = _parameters.IsTransitionEdit ? FieldEditState.Update :
-                             _parameters.Single.Parent.CanEditRecord(row) ? insertState : FieldEditState.Disabled;
+            Form.EditState = _parameters.IsTransitionEdit ? FieldEditState.Edit :
+                             _parameters.Single.Parent.CanEditRecord(row) ? insertState : FieldEditState.ReadOnly;
 
             // Runs after the line above, so a day whose EnableDayEditOptions is false is always
             // Disabled, even for transition edits or rows that CanEditRecord allows.
-            Form.EditState = !_parameters.Single.Day.EnableDayEditOptions ? FieldEditState.Disabled : Form.EditState;  // "hack" to define state on a department level
+            Form.EditState = !_parameters.Single.Day.EnableDayEditOptions ? FieldEditState.ReadOnly : Form.EditState;  // "hack" to define state on a department level
 
             Form.ClearValidation();
 

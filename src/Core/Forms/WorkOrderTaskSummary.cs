@@ -38,15 +38,15 @@ namespace TimeTracker.Core.Forms
       [SummaryLayout]
       public static   void   DefaultLayout( ISummaryLayoutBuilder builder )
       {
-             builder.AddRow(i => Path(i.WorkOrderTask.TaskSeq))
+             builder.AddRow(Path(i => i.WorkOrderTask.TaskSeq))
              ;
-             builder.AddRow(i => Path(i.WorkOrderTask.TaskDesc))
+             builder.AddRow(Path(i => i.WorkOrderTask.TaskDesc))
              ;
-             builder.AddRow(i => Path(i.WorkOrderTask.OrderNo))
+             builder.AddRow(Path(i => i.WorkOrderTask.OrderNo))
              ;
-             builder.AddRow(i => Path(i.WorkOrderTask.Site))
+             builder.AddRow(Path(i => i.WorkOrderTask.Site))
              ;
-             builder.AddRow(i => Path(i.WorkOrderTask.Org))
+             builder.AddRow(Path(i => i.WorkOrderTask.Org))
              ;
       }
 
@@ -55,11 +55,11 @@ namespace TimeTracker.Core.Forms
       {
              // Two fields per row turn the five fields into three rows, with task number beside
              // description and site beside organisation.
-             builder.AddRow(i => Path(i.WorkOrderTask.TaskSeq),i => Path(i.WorkOrderTask.TaskDesc))
+             builder.AddRow(Path(i => i.WorkOrderTask.TaskSeq),Path(i => i.WorkOrderTask.TaskDesc))
              ;
-             builder.AddRow(i => Path(i.WorkOrderTask.OrderNo))
+             builder.AddRow(Path(i => i.WorkOrderTask.OrderNo))
              ;
-             builder.AddRow(i => Path(i.WorkOrderTask.Site),i => Path(i.WorkOrderTask.Org))
+             builder.AddRow(Path(i => i.WorkOrderTask.Site),Path(i => i.WorkOrderTask.Org))
              ;
       }
 
@@ -68,31 +68,31 @@ namespace TimeTracker.Core.Forms
       {
              // A lookup field shows only task number and description, so order, site and
              // organisation stay hidden there.
-             builder.AddRow(i => Path(i.WorkOrderTask.TaskSeq))
+             builder.AddRow(Path(i => i.WorkOrderTask.TaskSeq))
              ;
-             builder.AddRow(i => Path(i.WorkOrderTask.TaskDesc))
+             builder.AddRow(Path(i => i.WorkOrderTask.TaskDesc))
              ;
       }
 
       [SummaryLayout(Name = "Lookup")]
       public static   void   DefaultLayout_Lookup( ISummaryLayoutBuilder builder )
       {
-             builder.AddRow(i => Path(i.WorkOrderTask.TaskSeq))
+             builder.AddRow(Path(i => i.WorkOrderTask.TaskSeq))
              ;
-             builder.AddRow(i => Path(i.WorkOrderTask.TaskDesc))
+             builder.AddRow(Path(i => i.WorkOrderTask.TaskDesc))
              ;
-             builder.AddRow(i => Path(i.WorkOrderTask.OrderNo))
+             builder.AddRow(Path(i => i.WorkOrderTask.OrderNo))
              ;
-             builder.AddRow(i => Path(i.WorkOrderTask.Site))
+             builder.AddRow(Path(i => i.WorkOrderTask.Site))
              ;
-             builder.AddRow(i => Path(i.WorkOrderTask.Org))
+             builder.AddRow(Path(i => i.WorkOrderTask.Org))
              ;
             // Labels above values are set only for order number, site and organisation; task
             // number and description keep the default label position. These calls must come after
             // the rows are added, since each one refers to a path already placed in the layout.
-            builder.SetLabelLocation(i => Path(i.WorkOrderTask.OrderNo), LabelLocation.Above);
-            builder.SetLabelLocation(i => Path(i.WorkOrderTask.Site), LabelLocation.Above);
-            builder.SetLabelLocation(i => Path(i.WorkOrderTask.Org), LabelLocation.Above);
+            builder.SetLabelLocation(Path(i => i.WorkOrderTask.OrderNo), LabelLocation.Above);
+            builder.SetLabelLocation(Path(i => i.WorkOrderTask.Site), LabelLocation.Above);
+            builder.SetLabelLocation(Path(i => i.WorkOrderTask.Org), LabelLocation.Above);
          }
 
 
