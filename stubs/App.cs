@@ -428,13 +428,16 @@ namespace Ifs.Uma.Services.Sync
 
         /// <summary>
         /// Uploads the pending transitions in order; the first refusal marks that transition failed
-        /// and stops the upload. Then the data-changed event is raised with Cause "Sync".
+        /// and stops the upload, and a failed transition holds back the rest. Then the
+        /// data-changed event is raised with Cause "Sync".
         /// </summary>
         public void RequestSync()
         {
             var changed = new List<Type> { typeof(TransitionRow) };
             int uploaded = 0, failed = 0;
-            foreach (var transition in _dataHandler.GetPendingTransitions())
+            // A failed transition blocks the queue until it is resent or deleted.
+            var blocked = _dataHandler.Db.Db.Select(typeof(TransitionRow)).Cast<TransitionRow>().Any(i => i.SyncState == TransitionSyncState.Failed);
+            foreach (var transition in blocked ? new List<TransitionRow>() : _dataHandler.GetPendingTransitions())
             {
                 var error = _comms.Comms.Upload(transition);
                 if (error == null)

@@ -303,13 +303,6 @@ namespace Ifs.Uma.Data
 
         protected virtual void OnInitializeStarted(DbCommand command)
         {
-            // The app's own tables and the queue are emptied; the framework tables the app keeps
-            // are left as they are.
-            foreach (var table in Db.Model.Tables.Where(i => i.RowType.Assembly != typeof(DataContext).Assembly && i.RowType.GetCustomAttribute<TableAttribute>()?.System != true))
-            {
-                Db.Clear(command, table);
-            }
-            Db.Clear(command, Db.Model.Get(typeof(TransitionRow)));
         }
 
         internal void InitializeStarted(DbCommand command) => OnInitializeStarted(command);
@@ -685,7 +678,10 @@ namespace Ifs.Uma.Database
 
         internal abstract DataContext CreateContext();
 
-        /// <summary>Empties the tables (OnInitializeStarted) and loads the given data, in one transaction.</summary>
+        /// <summary>
+        /// Initialises the database in one transaction: OnInitializeStarted clears what the app
+        /// reloads; given data (the demo data) replaces every table.
+        /// </summary>
         internal void Initialize(XDocument data)
         {
             using (var c = Db.Open())
@@ -694,7 +690,12 @@ namespace Ifs.Uma.Database
                 var command = new DbCommand(c, tx);
                 CreateContext().InitializeStarted(command);
                 Db.Clear(command, Db.Model.Get(typeof(DatabaseInfo)));
-                if (data != null) Db.Load(command, data);
+                if (data != null)
+                {
+                    // Demo data replaces everything the database holds.
+                    foreach (var table in Db.Model.Tables) Db.Clear(command, table);
+                    Db.Load(command, data);
+                }
                 var info = new DatabaseInfo { SchemaVersion = GetSchemaVersion(), AppVersion = GetAppVersion(), InitializedAt = DateTime.Now };
                 var insert = c.CreateCommand();
                 insert.Transaction = tx;

@@ -26,7 +26,8 @@ namespace TimeTracker.Tests
         public TimeTrackerApp App { get; private set; }
         public TimeTrackerCalendarVM Calendar { get; private set; }
 
-        public static async Task<TestApp> StartAsync(bool wireCalendar = true)
+        /// <summary>The host's creation of the app, before any start.</summary>
+        public static TestApp Create()
         {
             var t = new TestApp();
             Directory.CreateDirectory(t.Folder);
@@ -35,6 +36,12 @@ namespace TimeTracker.Tests
             t.Db = new AppDatabaseController(logger, settings, null);
             t.Db.Open(Path.Combine(t.Folder, "TimeTracker.db"));
             t.App = new TimeTrackerApp(new UnityContainer(), t.Db, logger, settings);
+            return t;
+        }
+
+        public static async Task<TestApp> StartAsync(bool wireCalendar = true)
+        {
+            var t = Create();
             await t.App.StartTryMeAsync();
             if (wireCalendar) t.WireCalendar();
             return t;
@@ -61,7 +68,15 @@ namespace TimeTracker.Tests
 
         public DayVM DayVm(int november) => Calendar.GetProjectHoursVm(Day(november));
 
-        public Task Refresh() => Calendar.UpdateCalendar();
+        /// <summary>
+        /// Lets the calendar's own reloads, started by data-changed events, finish first, then
+        /// reloads it, so that the test reads settled state.
+        /// </summary>
+        public async Task Refresh()
+        {
+            await Task.Delay(100);
+            await Calendar.UpdateCalendar();
+        }
 
         public void Dispose()
         {
