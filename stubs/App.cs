@@ -358,15 +358,6 @@ namespace Ifs.Uma.Services.Sync
 
     public class SyncEventArgs : EventArgs
     {
-        internal SyncEventArgs(int uploaded, int failed)
-        {
-            Uploaded = uploaded;
-            Failed = failed;
-        }
-
-        public int Uploaded { get; }
-
-        public int Failed { get; }
     }
 
     public interface ISyncDataHandler
@@ -434,7 +425,7 @@ namespace Ifs.Uma.Services.Sync
         public void RequestSync()
         {
             var changed = new List<Type> { typeof(TransitionRow) };
-            int uploaded = 0, failed = 0;
+            var failed = false;
             // A failed transition blocks the queue until it is resent or deleted.
             var blocked = _dataHandler.Db.Db.Select(typeof(TransitionRow)).Cast<TransitionRow>().Any(i => i.SyncState == TransitionSyncState.Failed);
             foreach (var transition in blocked ? new List<TransitionRow>() : _dataHandler.GetPendingTransitions())
@@ -445,17 +436,16 @@ namespace Ifs.Uma.Services.Sync
                     _dataHandler.Accepted(transition);
                     var table = (MetaTable)_dataHandler.Db.GetMetaModel().GetTableFromServerName(transition.TableName);
                     if (table != null) changed.Add(table.RowType);
-                    uploaded++;
                 }
                 else
                 {
                     _dataHandler.Failed(transition, error);
-                    failed++;
+                    failed = true;
                     break;
                 }
             }
-            if (failed > 0) App?.SyncBeginsFailing(this);
-            App?.SyncEvent(this, new SyncEventArgs(uploaded, failed));
+            if (failed) App?.SyncBeginsFailing(this);
+            App?.SyncEvent(this, new SyncEventArgs());
             _dataHandler.Db.RaiseDataChanged(changed, "Sync");
         }
     }

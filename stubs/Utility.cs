@@ -63,8 +63,6 @@ namespace Ifs.Uma.Utility
             return _values.TryGetValue(_prefix + name, out var v) ? (T)Convert.ChangeType(v, typeof(T)) : defaultValue;
         }
 
-        public void Set(string name, object value) => _values[_prefix + name] = value;
-
         public ISettings GetSubGroup(string name) => new Settings(_values, _prefix + name + ".");
     }
 
