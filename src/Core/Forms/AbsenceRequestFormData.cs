@@ -133,8 +133,8 @@ namespace TimeTracker.Core.Forms
       /// When no schedule info exists, the defaults fall back to the current time. A missing
       /// InNormal or OutNormal gives default(DateTime), not the current time.
       /// </summary>
-      private DateTime ScheduleInTime => _parameters.VM.EmpDailyScheduleInfo != null ? _parameters.VM.EmpDailyScheduleInfoToday.InNormal ?? default(DateTime) : DateTime.Now;
-      private DateTime ScheduleOutTime => _parameters.VM.EmpDailyScheduleInfo != null ? _parameters.VM.EmpDailyScheduleInfoToday.OutNormal ?? default(DateTime) : DateTime.Now;
+      private DateTime ScheduleInTime => _parameters.VM.EmpDailyScheduleInfo != null ? _parameters.VM.EmpDailyScheduleInfo.InNormal ?? default(DateTime) : DateTime.Now;
+      private DateTime ScheduleOutTime => _parameters.VM.EmpDailyScheduleInfo != null ? _parameters.VM.EmpDailyScheduleInfo.OutNormal ?? default(DateTime) : DateTime.Now;
 
       #endregion
 

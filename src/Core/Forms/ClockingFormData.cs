@@ -527,7 +527,7 @@ namespace TimeTracker.Core.Forms
         {
             if (CheckIntervalOverlap(InTime.Value))
             {
-                Form.SetFieldInvalid(_inTimeField, Resources.ValidateOverlapWithOtherIntervals, _outTimeField.Name);
+                Form.SetFieldInvalid(_inTimeField, Resources.ValidateOverlapWithOtherIntervals, _inTimeField.Name);
                 return false;
             }
 
@@ -571,7 +571,7 @@ namespace TimeTracker.Core.Forms
             // The end of the lunch is not compared with its start here.
             if (InTime <= _parameters.Single.OpenDiaryClocking.InTime.GetValueOrDefault())
             {
-                Form.SetFieldInvalid(_outTimeField, Resources.ValidationInDateBeforeStart, _outTimeField.Name);
+                Form.SetFieldInvalid(_inTimeField, Resources.ValidationInDateBeforeStart, _inTimeField.Name);
                 return false;
             }
 
@@ -640,7 +640,7 @@ namespace TimeTracker.Core.Forms
             {
                 if (!OutClass.HasValue)
                 {
-                    Form.SetFieldInvalid(_inTimeField, Resources.ValidationRequired, _outClassField.Name);
+                    Form.SetFieldInvalid(_outClassField, Resources.ValidationRequired, _outClassField.Name);
                     return false;
                 }
             }
@@ -649,7 +649,7 @@ namespace TimeTracker.Core.Forms
             {
                 if (!OutTime.HasValue)
                 {
-                    Form.SetFieldInvalid(_inTimeField, Resources.ValidationRequired, _outTimeField.Name);
+                    Form.SetFieldInvalid(_outTimeField, Resources.ValidationRequired, _outTimeField.Name);
                     return false;
                 }
             }
@@ -898,6 +898,49 @@ namespace TimeTracker.Core.Forms
         {
             await _updateHandler.SubmitChangesAsync();
             day.IsChanged();
+        }
+
+        protected override Form OnSetupForm()
+        {
+            var builder = _uiController.CreateFormBuilder(this, FormName);
+
+            _header = builder.AddHeaderField("ClockingHeader", string.Empty);
+
+            // The fields are over the form's own properties; the Setup methods below name them and
+            // show the ones each clocking type needs.
+            _inTimeField = builder.AddField(i => i.InTime, Resources.ClockingsStartTime);
+            _inClassField = builder.AddField(i => i.InClass, Resources.ClockingsTimeType);
+            _inSubsetClassField = builder.AddField(i => i.InSubsetClass, Resources.ClockingsTimeType);
+            _outTimeField = builder.AddField(i => i.OutTime, Resources.ClockingsEndTime);
+            _outClassField = builder.AddField(i => i.OutClass, Resources.ClockingsTimeType);
+            _outSubsetClassField = builder.AddField(i => i.OutSubsetClass, Resources.ClockingsTimeType);
+            _wageGroupField = builder.AddField(i => i.WageGroup, Resources.WageType);
+            _wageCodeField = builder.AddField(i => i.WageCode);
+            _wageNameField = builder.AddField(i => i.WageName);
+            _notesField = builder.AddField(i => i.Note);
+            _wageCodeLookupField = builder.AddLookupField(_wageCodeField.Name, i => i.WageCodeLookup, _uiController, _wageCodeField);
+            _wageCodeLookupField.Command = Ifs.Uma.UI.Command.FromMethod(OnLookupWageCode);
+            _wageCodeLookupField.Editability = FieldEditability.ReadOnly;
+            _wageNameField.IsReadOnly = true;
+
+            builder.SetCompactLayout(
+                new[] { _header.Id },
+                new[] { _inTimeField.Id }, new[] { _inClassField.Id }, new[] { _inSubsetClassField.Id },
+                new[] { _outTimeField.Id }, new[] { _outClassField.Id }, new[] { _outSubsetClassField.Id },
+                new[] { _wageGroupField.Id }, new[] { _wageCodeLookupField.Id }, new[] { _wageNameField.Id },
+                new[] { _notesField.Id });
+
+            builder.SetRegularLayout(
+                new[] { _header.Id },
+                new[] { _inTimeField.Id, _inClassField.Id, _inSubsetClassField.Id },
+                new[] { _outTimeField.Id, _outClassField.Id, _outSubsetClassField.Id },
+                new[] { _wageGroupField.Id },
+                new[] { _wageCodeLookupField.Id, _wageNameField.Id },
+                new[] { _notesField.Id });
+
+            HookFieldDataChanges();
+
+            return builder.Form;
         }
 
         public async Task LoadAsync(ClockingParameters parameters)

@@ -88,13 +88,15 @@ namespace TimeTracker.Core.Forms
         protected override bool OnValidate()
         {
             Form.ClearValidation();
+            var valid = true;
             // Whitespace-only text counts as empty, so a note of only spaces is rejected like a
             // missing one.
             if (string.IsNullOrWhiteSpace(Note.NoteText))
             {
                 Form.SetFieldInvalid(_noteField, String.Format(CultureInfo.CurrentCulture, Ifs.Uma.UI.Properties.Resources.FieldIsRequired, _noteField.Name));
+                valid = false;
             }
-            return Form.ValidateRequiredFields();
+            return Form.ValidateRequiredFields() && valid;
         }
 
         protected override async Task OnSaveChangesAsync()

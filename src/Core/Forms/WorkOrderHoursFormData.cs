@@ -463,9 +463,6 @@ namespace TimeTracker.Core.Forms
                     {
                         WorkOrderResult.WoNo = selectedItem.Item.WoNo;
                         WorkOrderResult.WoDesc = selectedItem.Item.WoDesc;
-                        // _WoNo is updated only when a work order is picked. Clearing the work
-                        // order leaves it unchanged, so the task lookup still filters by the last
-                        // picked work order.
                         _WoNo = selectedItem.Item.WoNo;
                     }
                     else
@@ -489,9 +486,8 @@ namespace TimeTracker.Core.Forms
             {
                 if (WorkOrderResult == null)
                     return;
-                // Filters by _WoNo, not by WorkOrderResult.WoNo. On a loaded record _WoNo is 0
-                // until a work order is picked in this form.
-                var selectedItem = await _lookupService.LookupWorkOrderTask(_data, WorkOrderResult.TaskSeq, _parameters.Single.WorkOrderTaskRows, _WoNo);
+                // Filters by the row's current work order number, none counting as 0.
+                var selectedItem = await _lookupService.LookupWorkOrderTask(_data, WorkOrderResult.TaskSeq, _parameters.Single.WorkOrderTaskRows, WorkOrderResult.WoNo ?? 0);
                 if (!selectedItem.Canceled)
                 {
                     if (selectedItem.Item != null)
@@ -544,7 +540,7 @@ namespace TimeTracker.Core.Forms
             if (WorkOrderResult == null)
                 return;
             // Filters by the row's current work order number.
-            var selectedItem = await _lookupService.LookupWorkOrderPlanning(_data, WorkOrderResult.PlanLineNo, _parameters.Single.WorkOrderPlanningRows, (long)WorkOrderResult.WoNo);
+            var selectedItem = await _lookupService.LookupWorkOrderPlanning(_data, WorkOrderResult.PlanLineNo, _parameters.Single.WorkOrderPlanningRows, WorkOrderResult.WoNo ?? 0);
             if (!selectedItem.Canceled && selectedItem.Item != null)
             {
                 // Picking a planning line also overwrites the work order, task, sales part and
