@@ -133,12 +133,18 @@ namespace Ifs.Uma.UI.Fields
         private readonly object _owner;
         private readonly string _path;
         private object _value;
+        private object _last;
+        private bool _setting;
 
         internal Field(string id, object owner, string path)
         {
             Id = id;
             _owner = owner;
             _path = path;
+            // A field over a property of the form itself follows it: a change the form makes to
+            // that property raises ValueChanged, as the user's entry does.
+            if (owner is INotifyPropertyChanged form && path != null && !path.Contains('.'))
+                form.PropertyChanged += (s, e) => { if (!_setting && e.PropertyName == path) Changed(_last); };
         }
 
         public string Id { get; }
@@ -177,6 +183,7 @@ namespace Ifs.Uma.UI.Fields
             set
             {
                 var old = Value;
+                _setting = true;
                 if (_path == null)
                 {
                     _value = value;
@@ -185,8 +192,15 @@ namespace Ifs.Uma.UI.Fields
                 {
                     prop.SetValue(target, Convert(value, prop.PropertyType));
                 }
-                ValueChanged?.Invoke(this, new ValueChangedEventArgs(old, Value));
+                _setting = false;
+                Changed(old);
             }
+        }
+
+        private void Changed(object old)
+        {
+            _last = Value;
+            ValueChanged?.Invoke(this, new ValueChangedEventArgs(old, _last));
         }
 
         internal bool IsEmpty
@@ -356,6 +370,7 @@ namespace Ifs.Uma.Framework.UI
     public class FormBuilder<T>
     {
         private readonly T _formData;
+        private readonly List<Field> _replaced = new List<Field>();
 
         internal FormBuilder(T formData, string formName)
         {
@@ -423,6 +438,7 @@ namespace Ifs.Uma.Framework.UI
             var path = Path(summary);
             var field = new LookupField(path, _formData, path) { Name = name };
             var index = replacedField == null ? -1 : Form.FieldList.IndexOf(replacedField);
+            if (index >= 0) _replaced.Add(Form.FieldList[index]);
             if (index >= 0) Form.FieldList[index] = field;
             else Form.FieldList.Add(field);
             return field;
@@ -433,7 +449,8 @@ namespace Ifs.Uma.Framework.UI
             GetField(property).ValueChanged += handler;
         }
 
-        public Field GetField(string path) => Form.FieldList.FirstOrDefault(i => i.Id == path);
+        /// <summary>The field over the path; a field that a lookup took the place of is still found.</summary>
+        public Field GetField(string path) => Form.FieldList.FirstOrDefault(i => i.Id == path) ?? _replaced.FirstOrDefault(i => i.Id == path);
 
         public Field GetField<TValue>(Expression<Func<T, TValue>> property) => GetField(Path(property));
 
