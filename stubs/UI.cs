@@ -417,13 +417,14 @@ namespace Ifs.Uma.Framework.UI
             return field;
         }
 
-        /// <summary>Adds a lookup over the summary the expression names, in place of the given field.</summary>
+        /// <summary>Adds a lookup over the summary the expression names, in place of the given field,
+        /// which stays in the form, hidden, so that GetField still finds it by its path.</summary>
         public LookupField AddLookupField<TSummary>(string name, Expression<Func<T, TSummary>> summary, IUiController uiController, Field replacedField)
         {
             var path = Path(summary);
             var field = new LookupField(path, _formData, path) { Name = name };
             var index = replacedField == null ? -1 : Form.FieldList.IndexOf(replacedField);
-            if (index >= 0) Form.FieldList[index] = field;
+            if (index >= 0) { replacedField.IsVisible = false; Form.FieldList.Insert(index, field); }
             else Form.FieldList.Add(field);
             return field;
         }

@@ -1,15 +1,23 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
+using Ifs.Uma.Data.Transitions;
 using Ifs.Uma.Framework;
+using Ifs.Uma.Framework.Data;
+using Ifs.Uma.UI.Fields;
+using Ifs.Uma.UI.Forms;
 using Ifs.Uma.UI.Services;
 using Ifs.Uma.Utility;
 using Prism.Events;
 using TimeTracker.Core;
 using TimeTracker.Core.Data;
+using TimeTracker.Core.Forms;
 using TimeTracker.Core.Interfaces;
+using TimeTracker.Core.Parameters;
 using TimeTracker.Core.Services;
+using TimeTracker.Data;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -49,7 +57,25 @@ namespace TimeTracker.Tests
             Calendar.EventAggregator = Resolve<IEventAggregator>();
             Calendar.DataContext = Db.CreateDataContext();
             Calendar.Initialize();
+            _events?.GetEvent<DataChangedEvent>().Unsubscribe(OnDataChanged);
+            _events?.GetEvent<SyncIsFailingEvent>().Unsubscribe(OnSyncIsFailing);
+            _started = _finished = 0;
+            Calendar.OnRequestRefresh += (s, e) => Interlocked.Increment(ref _finished);
+            _events = Resolve<IEventAggregator>();
+            _events.GetEvent<DataChangedEvent>().Subscribe(OnDataChanged);
+            _events.GetEvent<SyncIsFailingEvent>().Subscribe(OnSyncIsFailing);
         }
+
+        // The calendar refreshes itself after each data change (twice after a sync that changed
+        // results) and when sync begins failing, off the caller's thread as there is no UI thread
+        // here; these count those refreshes, started and finished (OnRequestRefresh).
+        private IEventAggregator _events;
+        private int _started, _finished;
+
+        private void OnDataChanged(DataChangedEventArgs e) =>
+            Interlocked.Add(ref _started, e.Cause == "Sync" && e.ChangeSet.HasChanges<TimePersDiaryResultRow>() ? 2 : 1);
+
+        private void OnSyncIsFailing() => Interlocked.Increment(ref _started);
 
         public T Resolve<T>() => App.CurrentSession.Resolve<T>();
 
@@ -61,7 +87,54 @@ namespace TimeTracker.Tests
 
         public DayVM DayVm(int november) => Calendar.GetProjectHoursVm(Day(november));
 
-        public Task Refresh() => Calendar.UpdateCalendar();
+        /// <summary>Waits for the calendar's own refreshes to end, then refreshes it once more, as the host redraws.</summary>
+        public async Task Refresh()
+        {
+            for (var i = 0; i < 500 && Volatile.Read(ref _finished) < Volatile.Read(ref _started); i++) await Task.Delay(10);
+            Interlocked.Increment(ref _started);
+            await Calendar.UpdateCalendar();
+        }
+
+        /// <summary>The field of a form with the given id (a row field's path, or a lookup's summary property).</summary>
+        public static Field Field(FormData form, string id) => form.Form.Fields.Single(i => i.Id == id);
+
+        /// <summary>The user taps a lookup field; the queued pick answers it.</summary>
+        public static void Tap(FormData form, string lookup) => ((LookupField)Field(form, lookup)).Command.Execute();
+
+        /// <summary>Opens the project-hours form on a day, for a new row or the given one.</summary>
+        public async Task<ProjectHoursFormData> ProjectHours(DayVM day, ProjectTransactionRow line = null, TransitionData transition = null)
+        {
+            var form = Resolve<ProjectHoursFormData>();
+            await form.LoadAsync(new ProjectHoursParameters(day) { ProjectHoursLine = line, Transition = transition });
+            return form;
+        }
+
+        /// <summary>Adds project hours on an activity, picked by its short name, saves them and refreshes the calendar.</summary>
+        public async Task<bool> AddProjectHours(int november, string activity, double hours)
+        {
+            var form = await ProjectHours(DayVm(november));
+            Lookups.QueuePick<ProjectActivitySummary>(i => i.ProjectActivity.ShortName == activity);
+            Tap(form, "ProjectActivityLookup");
+            Field(form, "ProjectResult.InternalQuantity").Value = hours;
+            var saved = await form.SaveChangesAsync();
+            await Refresh();
+            return saved;
+        }
+
+        /// <summary>The last pending transition of a table, marked failed with the server's message when one is given.</summary>
+        public async Task<TransitionData> Transition(string table, string error = null)
+        {
+            var row = (await Resolve<IDataHandler>().GetPendingTransactionsAsync()).Last(i => i.TableName == table);
+            if (error != null)
+            {
+                var ctx = Db.CreateDataContext();
+                ctx.TransitionRows.Attach(row);
+                row.SyncState = TransitionSyncState.Failed;
+                row.ErrorMessage = error;
+                ctx.SubmitChanges(false);
+            }
+            return new TransitionData(Db, row);
+        }
 
         public void Dispose()
         {

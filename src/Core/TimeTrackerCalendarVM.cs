@@ -300,7 +300,7 @@ namespace TimeTracker.Core
                 await UpdateCalendar();
             }).Wait();
 
-            // If no sync service resolves, the field stays null and RequestSync will throw.
+            // With no sync service (try-me mode has none) the field stays null and RequestSync does nothing.
             Resolver.TryResolve(out _syncService);
 
             this.OnInitialized?.Invoke(this, EventArgs.Empty);
@@ -308,7 +308,7 @@ namespace TimeTracker.Core
 
         public void RequestSync()
         {
-            this._syncService.RequestSync();
+            this._syncService?.RequestSync();
         }
 
         public void RefreshDay(TimeTrackerDay day)

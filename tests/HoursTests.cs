@@ -1,0 +1,100 @@
+using System.Linq;
+using System.Threading.Tasks;
+using Ifs.Uma.UI.Forms;
+using TimeTracker.Core;
+using TimeTracker.Core.Forms;
+using TimeTracker.Core.Parameters;
+using TimeTracker.Data;
+using static TimeTracker.Tests.TestApp;
+
+namespace TimeTracker.Tests
+{
+    public class HoursTests
+    {
+        [Fact]
+        public async Task J13ProjectHoursAreAddedEditedAndDeleted()
+        {
+            using var t = await StartAsync();
+            Assert.False(await t.AddProjectHours(14, "MOVE", 0));
+            var refused = await t.ProjectHours(t.DayVm(14));
+            Field(refused, "ProjectResult.InternalQuantity").Value = 4d;
+            Assert.False(await refused.SaveChangesAsync());
+            Assert.Equal("Activity is required", Field(refused, "ProjectActivityLookup").ValidationMessage);
+
+            Assert.True(await t.AddProjectHours(14, "MOVE", 4));
+            var row = Assert.Single(t.DayVm(14).ProjectTransactions);
+            Assert.True(row.ProjectTransactionSeq < 0);
+            Assert.Equal(("Moving furniture", "P1001"), (row.ActivityDesc, row.ProjectId));
+            Assert.Equal(4, t.DayVm(14).ProjectHours);
+            Assert.Equal(SynchronizationState.Pending, t.DayVm(14).SyncState);
+
+            var edit = await t.ProjectHours(t.DayVm(14), row);
+            Assert.Equal(FieldEditState.Edit, edit.Form.EditState);
+            Field(edit, "ProjectResult.InternalQuantity").Value = 6d;
+            Assert.True(await edit.SaveChangesAsync());
+            await t.Refresh();
+            Assert.Equal(6, t.DayVm(14).ProjectHours);
+
+            t.Dialogs.QueueAnswer(true);
+            Assert.True(await edit.DeleteAsync());
+            await t.Refresh();
+            Assert.Empty(t.DayVm(14).ProjectTransactions);
+            Assert.Equal(0, t.DayVm(14).ProjectHours);
+        }
+
+        [Fact]
+        public async Task J14WorkOrderHoursAreAddedOnAWorkOrderAndTask()
+        {
+            using var t = await StartAsync();
+            var f = t.Resolve<WorkOrderHoursFormData>();
+            await f.LoadAsync(new WorkOrderHoursParameters(t.DayVm(14)));
+            Field(f, "WorkOrderResult.Quantity").Value = 2d;
+            Assert.False(await f.SaveChangesAsync());
+            Assert.NotNull(Field(f, "WorkOrderLookup").ValidationMessage);
+            Assert.NotNull(Field(f, "WorkOrderTaskLookup").ValidationMessage);
+
+            t.Lookups.QueuePick<WorkOrderSummary>(i => i.WorkOrder.WoNo == 70001);
+            Tap(f, "WorkOrderLookup");
+            t.Lookups.QueuePick<WorkOrderTaskSummary>(i => i.WorkOrderTask.TaskSeq == 80002);
+            Tap(f, "WorkOrderTaskLookup");
+            Field(f, "WorkOrderResult.Quantity").Value = 0d;
+            Assert.False(await f.SaveChangesAsync());
+            Assert.NotNull(Field(f, "WorkOrderResult.Quantity").ValidationMessage);
+
+            Field(f, "WorkOrderResult.Quantity").Value = 2d;
+            Assert.True(await f.SaveChangesAsync());
+            await t.Refresh();
+            var row = Assert.Single(t.DayVm(14).WorkOrderCodings);
+            Assert.Equal((70001L, 80002L, "Inspect ventilation ducts"), (row.WoNo.Value, row.TaskSeq.Value, row.TaskDesc));
+            Assert.True(row.TransactionId < 0);
+            Assert.Equal(2, t.DayVm(14).WorkOrderHours);
+        }
+
+        [Fact]
+        public async Task J15WageCodeHoursOnAManualResultsDay()
+        {
+            using var t = await StartAsync();
+            var f = t.Resolve<WageCodeHoursFormData>();
+            await f.LoadAsync(new WageCodeHoursParameters(t.DayVm(21)));
+            t.Lookups.QueuePick<WageCodeSummary>(i => i.WageCode.WageCode == "NORMAL");
+            Tap(f, "WageCodeLookup");
+            Assert.Equal(new[] { "DOC", "FLEXACC", "NORMAL", "OT50", "VAC" },
+                t.Lookups.Offered.Single().Cast<WageCodeSummary>().Select(i => i.WageCode.WageCode).OrderBy(i => i));
+            var hours = Field(f, "DiaryResult.WageHours");
+            foreach (var refused in new[] { 0d, -1d })
+            {
+                hours.Value = refused;
+                Assert.False(await f.SaveChangesAsync());
+                Assert.NotNull(hours.ValidationMessage);
+            }
+
+            hours.Value = 3d;
+            Assert.True(await f.SaveChangesAsync());
+            await t.Refresh();
+            var result = Assert.Single(t.DayVm(21).TimePersDiariesTransactionResults);
+            Assert.Equal(("NORMAL", WageGroup.Normal, TimePersResultType.Manually, 3d), (result.WageCode, result.WageGrp, result.TransactionType, result.WageHours.Value));
+            Assert.Equal(3, t.DayVm(21).PresHours);
+            Assert.Equal(3, t.DayVm(21).TotalHours);
+        }
+    }
+}
