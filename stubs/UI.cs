@@ -370,7 +370,6 @@ namespace Ifs.Uma.Framework.UI
     public class FormBuilder<T>
     {
         private readonly T _formData;
-        private readonly List<Field> _replaced = new List<Field>();
 
         internal FormBuilder(T formData, string formName)
         {
@@ -432,14 +431,14 @@ namespace Ifs.Uma.Framework.UI
             return field;
         }
 
-        /// <summary>Adds a lookup over the summary the expression names, in place of the given field.</summary>
+        /// <summary>Adds a lookup over the summary the expression names, in place of the given field,
+        /// which stays in the form, hidden, so that GetField still finds it by its path.</summary>
         public LookupField AddLookupField<TSummary>(string name, Expression<Func<T, TSummary>> summary, IUiController uiController, Field replacedField)
         {
             var path = Path(summary);
             var field = new LookupField(path, _formData, path) { Name = name };
             var index = replacedField == null ? -1 : Form.FieldList.IndexOf(replacedField);
-            if (index >= 0) _replaced.Add(Form.FieldList[index]);
-            if (index >= 0) Form.FieldList[index] = field;
+            if (index >= 0) { replacedField.IsVisible = false; Form.FieldList.Insert(index, field); }
             else Form.FieldList.Add(field);
             return field;
         }
@@ -450,7 +449,7 @@ namespace Ifs.Uma.Framework.UI
         }
 
         /// <summary>The field over the path; a field that a lookup took the place of is still found.</summary>
-        public Field GetField(string path) => Form.FieldList.FirstOrDefault(i => i.Id == path) ?? _replaced.FirstOrDefault(i => i.Id == path);
+        public Field GetField(string path) => Form.FieldList.FirstOrDefault(i => i.Id == path);
 
         public Field GetField<TValue>(Expression<Func<T, TValue>> property) => GetField(Path(property));
 

@@ -109,8 +109,9 @@ namespace TimeTracker.Tests
             Assert.Equal(SynchronizationState.Pending, t.Calendar.SyncState);
 
             t.DayVm(14).UnConfirm();
-            await t.Refresh();
-            Assert.Contains(await t.Resolve<IDataHandler>().GetPendingTransactionsAsync(), i => i.TableName == "UnConfirmDiaryDay");
+            var data = t.Resolve<IDataHandler>();
+            for (var i = 0; i < 250 && !(await data.GetPendingTransactionsAsync()).Any(i => i.TableName == "UnConfirmDiaryDay"); i++) await Task.Delay(20);
+            Assert.Equal(3, (await data.GetPendingTransactionsAsync()).Count());
         }
     }
 }
