@@ -18,6 +18,9 @@ namespace TimeTracker.Tests
         /// <summary>The form's field over the given property path.</summary>
         public static Field Field(this FormData form, string id) => form.Form.Fields.Single(i => i.Id == id);
 
+        /// <summary>The user taps a lookup field; the queued pick answers it.</summary>
+        public static void Tap(this FormData form, string lookup) => ((LookupField)form.Field(lookup)).Command.Execute();
+
         /// <summary>Opens the clocking form of a day as the host does on a tap.</summary>
         public static async Task<ClockingFormData> Clocking(this TestApp t, int november, ClockingParameters.ClockingType type, TimePersDiaryClockingRow row = null)
         {

@@ -5,6 +5,7 @@ using TimeTracker.Core;
 using TimeTracker.Core.Forms;
 using TimeTracker.Core.Parameters;
 using TimeTracker.Data;
+using static TimeTracker.Tests.FormHelpers;
 using static TimeTracker.Tests.TestApp;
 
 namespace TimeTracker.Tests
@@ -17,9 +18,9 @@ namespace TimeTracker.Tests
             using var t = await StartAsync();
             Assert.False(await t.AddProjectHours(14, "MOVE", 0));
             var refused = await t.ProjectHours(t.DayVm(14));
-            Field(refused, "ProjectResult.InternalQuantity").Value = 4d;
+            refused.Field("ProjectResult.InternalQuantity").Value = 4d;
             Assert.False(await refused.SaveChangesAsync());
-            Assert.Equal("Activity is required", Field(refused, "ProjectActivityLookup").ValidationMessage);
+            Assert.Equal("Activity is required", refused.Field("ProjectActivityLookup").ValidationMessage);
 
             Assert.True(await t.AddProjectHours(14, "MOVE", 4));
             var row = Assert.Single(t.DayVm(14).ProjectTransactions);
@@ -30,7 +31,7 @@ namespace TimeTracker.Tests
 
             var edit = await t.ProjectHours(t.DayVm(14), row);
             Assert.Equal(FieldEditState.Edit, edit.Form.EditState);
-            Field(edit, "ProjectResult.InternalQuantity").Value = 6d;
+            edit.Field("ProjectResult.InternalQuantity").Value = 6d;
             Assert.True(await edit.SaveChangesAsync());
             await t.Refresh();
             Assert.Equal(6, t.DayVm(14).ProjectHours);
@@ -48,20 +49,20 @@ namespace TimeTracker.Tests
             using var t = await StartAsync();
             var f = t.Resolve<WorkOrderHoursFormData>();
             await f.LoadAsync(new WorkOrderHoursParameters(t.DayVm(14)));
-            Field(f, "WorkOrderResult.Quantity").Value = 2d;
+            f.Field("WorkOrderResult.Quantity").Value = 2d;
             Assert.False(await f.SaveChangesAsync());
-            Assert.NotNull(Field(f, "WorkOrderLookup").ValidationMessage);
-            Assert.NotNull(Field(f, "WorkOrderTaskLookup").ValidationMessage);
+            Assert.NotNull(f.Field("WorkOrderLookup").ValidationMessage);
+            Assert.NotNull(f.Field("WorkOrderTaskLookup").ValidationMessage);
 
             t.Lookups.QueuePick<WorkOrderSummary>(i => i.WorkOrder.WoNo == 70001);
-            Tap(f, "WorkOrderLookup");
+            f.Tap("WorkOrderLookup");
             t.Lookups.QueuePick<WorkOrderTaskSummary>(i => i.WorkOrderTask.TaskSeq == 80002);
-            Tap(f, "WorkOrderTaskLookup");
-            Field(f, "WorkOrderResult.Quantity").Value = 0d;
+            f.Tap("WorkOrderTaskLookup");
+            f.Field("WorkOrderResult.Quantity").Value = 0d;
             Assert.False(await f.SaveChangesAsync());
-            Assert.NotNull(Field(f, "WorkOrderResult.Quantity").ValidationMessage);
+            Assert.NotNull(f.Field("WorkOrderResult.Quantity").ValidationMessage);
 
-            Field(f, "WorkOrderResult.Quantity").Value = 2d;
+            f.Field("WorkOrderResult.Quantity").Value = 2d;
             Assert.True(await f.SaveChangesAsync());
             await t.Refresh();
             var row = Assert.Single(t.DayVm(14).WorkOrderCodings);
@@ -77,10 +78,10 @@ namespace TimeTracker.Tests
             var f = t.Resolve<WageCodeHoursFormData>();
             await f.LoadAsync(new WageCodeHoursParameters(t.DayVm(21)));
             t.Lookups.QueuePick<WageCodeSummary>(i => i.WageCode.WageCode == "NORMAL");
-            Tap(f, "WageCodeLookup");
+            f.Tap("WageCodeLookup");
             Assert.Equal(new[] { "DOC", "FLEXACC", "NORMAL", "OT50", "VAC" },
                 t.Lookups.Offered.Single().Cast<WageCodeSummary>().Select(i => i.WageCode.WageCode).OrderBy(i => i));
-            var hours = Field(f, "DiaryResult.WageHours");
+            var hours = f.Field("DiaryResult.WageHours");
             foreach (var refused in new[] { 0d, -1d })
             {
                 hours.Value = refused;

@@ -12,6 +12,7 @@ using TimeTracker.Core.Parameters;
 using TimeTracker.Core.Summaries;
 using TimeTracker.Core.VMs;
 using TimeTracker.Data;
+using static TimeTracker.Tests.FormHelpers;
 using static TimeTracker.Tests.TestApp;
 
 namespace TimeTracker.Tests
@@ -84,7 +85,7 @@ namespace TimeTracker.Tests
             Assert.Equal(FieldEditState.ReadOnly, (await t.ProjectHours(day, row)).Form.EditState);
             var f = await t.ProjectHours(day, row, failed);
             Assert.Equal(FieldEditState.Edit, f.Form.EditState);
-            Field(f, "ProjectResult.InternalQuantity").Value = 3d;
+            f.Field("ProjectResult.InternalQuantity").Value = 3d;
             Assert.True(await f.SaveChangesAsync());
             t.Dialogs.QueueAnswer(true);
             Assert.True(await f.DeleteAsync());
@@ -97,12 +98,12 @@ namespace TimeTracker.Tests
 
             var n = t.Resolve<TimeRegNotesFormData>();
             await n.LoadAsync(new NotesParameters(t.DayVm(13)) { Note = t.DayVm(13).TimeRegNotesRow });
-            Field(n, "Note.NoteText").Value = "Dentist";
+            n.Field("Note.NoteText").Value = "Dentist";
             Assert.True(await n.SaveChangesAsync());
             var note = await t.Transition("time_reg_notes", "Note too short");
             await n.LoadAsync(new NotesParameters(t.DayVm(13)) { Note = t.DayVm(13).TimeRegNotesRow, Transition = note });
             Assert.Equal(FieldEditState.Edit, n.Form.EditState);
-            Field(n, "Note.NoteText").Value = "Dentist at 14:30";
+            n.Field("Note.NoteText").Value = "Dentist at 14:30";
             Assert.True(await n.SaveChangesAsync());
             var resent = (await data.GetPendingTransactionsAsync()).Single(i => i.RowId == note.TransitionRow.RowId);
             Assert.Null(resent.ErrorMessage);

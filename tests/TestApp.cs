@@ -102,12 +102,6 @@ namespace TimeTracker.Tests
             await Calendar.UpdateCalendar();
         }
 
-        /// <summary>The field of a form with the given id (a row field's path, or a lookup's summary property).</summary>
-        public static Field Field(FormData form, string id) => form.Form.Fields.Single(i => i.Id == id);
-
-        /// <summary>The user taps a lookup field; the queued pick answers it.</summary>
-        public static void Tap(FormData form, string lookup) => ((LookupField)Field(form, lookup)).Command.Execute();
-
         /// <summary>Opens the project-hours form on a day, for a new row or the given one.</summary>
         public async Task<ProjectHoursFormData> ProjectHours(DayVM day, ProjectTransactionRow line = null, TransitionData transition = null)
         {
@@ -121,8 +115,8 @@ namespace TimeTracker.Tests
         {
             var form = await ProjectHours(DayVm(november));
             Lookups.QueuePick<ProjectActivitySummary>(i => i.ProjectActivity.ShortName == activity);
-            Tap(form, "ProjectActivityLookup");
-            Field(form, "ProjectResult.InternalQuantity").Value = hours;
+            form.Tap("ProjectActivityLookup");
+            form.Field("ProjectResult.InternalQuantity").Value = hours;
             var saved = await form.SaveChangesAsync();
             await Refresh();
             return saved;
