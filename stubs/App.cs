@@ -43,7 +43,7 @@ namespace Ifs.Uma.Framework
             Container = container;
         }
 
-        public IUnityContainer Container { get; }
+        internal IUnityContainer Container { get; }
 
         public bool TryResolve<T>(out T instance)
         {

@@ -282,9 +282,9 @@ namespace Ifs.Uma.UI.Forms
 
         public FieldEditState EditState { get; set; }
 
-        public string[][] CompactLayout { get; internal set; }
+        internal string[][] CompactLayout { get; set; }
 
-        public string[][] RegularLayout { get; internal set; }
+        internal string[][] RegularLayout { get; set; }
 
         public void ClearValidation()
         {
@@ -479,13 +479,10 @@ namespace Ifs.Uma.UI.Services
     {
         private readonly Queue<bool> _answers = new Queue<bool>();
 
-        public List<string> Shown { get; } = new List<string>();
-
         public void QueueAnswer(bool answer) => _answers.Enqueue(answer);
 
         public Task<bool> Confirm(string title = null, string message = null, string caption = null, ConfirmationType confirm = ConfirmationType.OK)
         {
-            Shown.Add(message);
             return Task.FromResult(_answers.Count > 0 && _answers.Dequeue());
         }
     }
