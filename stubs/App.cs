@@ -223,11 +223,8 @@ namespace Ifs.Uma.Framework.Parameters
 
         public AppParameters(IDataContextProvider db)
         {
-            using (var ctx = ((DatabaseController)db).CreateContext())
-            {
-                _values = ((DatabaseController)db).Db.Select(typeof(AppParameter)).Cast<AppParameter>()
-                    .GroupBy(i => i.Name).ToDictionary(i => i.Key, i => i.Last().Value);
-            }
+            _values = ((DatabaseController)db).Db.Select(typeof(AppParameter)).Cast<AppParameter>()
+                .GroupBy(i => i.Name).ToDictionary(i => i.Key, i => i.Last().Value);
         }
 
         public IParameters Parameters => this;
@@ -374,17 +371,16 @@ namespace Ifs.Uma.Services.Sync
 
         internal DatabaseController Db { get; }
 
-        internal List<TransitionRow> GetPendingTransitions() =>
-            Db.Db.Select(typeof(TransitionRow)).Cast<TransitionRow>().Where(i => i.SyncState == TransitionSyncState.Pending).ToList();
+        internal List<TransitionRow> GetTransitions() => Db.Db.Select(typeof(TransitionRow)).Cast<TransitionRow>().ToList();
 
         internal void Accepted(TransitionRow transition) =>
-            Db.Db.Submit(new List<TrackedRow> { new TrackedRow { Row = transition, Delete = true } }, new List<KeyValuePair<string, Dictionary<string, object>>>(), false);
+            Db.Db.Submit(new List<TrackedRow> { new TrackedRow { Row = transition, Delete = true } });
 
         internal void Failed(TransitionRow transition, string message)
         {
             transition.SyncState = TransitionSyncState.Failed;
             transition.ErrorMessage = message;
-            Db.Db.Submit(new List<TrackedRow> { new TrackedRow { Row = transition } }, new List<KeyValuePair<string, Dictionary<string, object>>>(), false);
+            Db.Db.Submit(new List<TrackedRow> { new TrackedRow { Row = transition } });
         }
     }
 
@@ -427,8 +423,9 @@ namespace Ifs.Uma.Services.Sync
             var changed = new List<Type> { typeof(TransitionRow) };
             var failed = false;
             // A failed transition blocks the queue until it is resent or deleted.
-            var blocked = _dataHandler.Db.Db.Select(typeof(TransitionRow)).Cast<TransitionRow>().Any(i => i.SyncState == TransitionSyncState.Failed);
-            foreach (var transition in blocked ? new List<TransitionRow>() : _dataHandler.GetPendingTransitions())
+            var transitions = _dataHandler.GetTransitions();
+            var blocked = transitions.Any(i => i.SyncState == TransitionSyncState.Failed);
+            foreach (var transition in blocked ? new List<TransitionRow>() : transitions.Where(i => i.SyncState == TransitionSyncState.Pending))
             {
                 var error = _comms.Comms.Upload(transition);
                 if (error == null)

@@ -121,8 +121,7 @@ namespace Ifs.Uma.Data
         public MetaTable(Type rowType)
         {
             RowType = rowType;
-            var table = rowType.GetCustomAttribute<TableAttribute>();
-            TableName = table?.Name ?? MetaModel.ToServerName(rowType.Name.EndsWith("Row") ? rowType.Name.Substring(0, rowType.Name.Length - 3) : rowType.Name);
+            TableName = ServerName(rowType);
             foreach (var p in rowType.GetProperties(BindingFlags.Public | BindingFlags.Instance))
             {
                 var c = p.GetCustomAttribute<ColumnAttribute>();
@@ -142,6 +141,10 @@ namespace Ifs.Uma.Data
 
         public Type RowType { get; }
         public string TableName { get; }
+
+        /// <summary>The table's server name: its [Table] name, else the class name without "Row".</summary>
+        internal static string ServerName(Type rowType) =>
+            rowType.GetCustomAttribute<TableAttribute>()?.Name ?? MetaModel.ToServerName(rowType.Name.EndsWith("Row") ? rowType.Name.Substring(0, rowType.Name.Length - 3) : rowType.Name);
         public List<MetaColumn> Columns { get; } = new List<MetaColumn>();
         public List<IndexAttribute> Indexes { get; }
         public List<MetaColumn> KeyColumns { get; }
@@ -331,7 +334,7 @@ namespace Ifs.Uma.Data
         /// </summary>
         public void SubmitChanges(bool sendToServer)
         {
-            var methods = sendToServer ? _methods.ToList() : new List<KeyValuePair<string, Dictionary<string, object>>>();
+            var methods = sendToServer ? _methods.ToList() : null;
             var changed = Db.Submit(_tracked, methods, sendToServer);
             if (sendToServer) _methods.Clear();
             _tracked.RemoveAll(i => i.Delete);
@@ -485,7 +488,7 @@ namespace Ifs.Uma.Database
         internal Dictionary<string, object> Snapshot(RowBase row) =>
             Model.Get(row.GetType()).DataColumns.ToDictionary(i => i.Name, i => ToDb(i.GetValue(row)));
 
-        private long Insert(SqliteConnection c, SqliteTransaction tx, MetaTable table, Dictionary<string, object> values)
+        internal long Insert(SqliteConnection c, SqliteTransaction tx, MetaTable table, Dictionary<string, object> values)
         {
             var names = values.Keys.ToList();
             var sql = $"INSERT INTO \"{table.TableName}\" ({string.Join(", ", names.Select(i => "\"" + i + "\""))}) VALUES ({string.Join(", ", names.Select((n, i) => "$p" + i))})";
@@ -512,9 +515,10 @@ namespace Ifs.Uma.Database
         }
 
         /// <summary>Writes the tracked rows in one transaction and returns the changed row types.</summary>
-        internal List<Type> Submit(List<TrackedRow> tracked, List<KeyValuePair<string, Dictionary<string, object>>> methods, bool sendToServer)
+        internal List<Type> Submit(List<TrackedRow> tracked, List<KeyValuePair<string, Dictionary<string, object>>> methods = null, bool sendToServer = false)
         {
             var changed = new List<Type>();
+            methods = methods ?? new List<KeyValuePair<string, Dictionary<string, object>>>();
             lock (_writeLock)
             using (var c = Open())
             using (var tx = c.BeginTransaction())
@@ -697,13 +701,7 @@ namespace Ifs.Uma.Database
                     Db.Load(command, data);
                 }
                 var info = new DatabaseInfo { SchemaVersion = GetSchemaVersion(), AppVersion = GetAppVersion(), InitializedAt = DateTime.Now };
-                var insert = c.CreateCommand();
-                insert.Transaction = tx;
-                insert.CommandText = "INSERT INTO database_info (schema_version, app_version, initialized_at) VALUES ($s, $a, $i)";
-                insert.Parameters.AddWithValue("$s", (object)info.SchemaVersion ?? DBNull.Value);
-                insert.Parameters.AddWithValue("$a", (object)info.AppVersion ?? DBNull.Value);
-                insert.Parameters.AddWithValue("$i", Db.ToDb(info.InitializedAt));
-                insert.ExecuteNonQuery();
+                Db.Insert(c, tx, Db.Model.Get(typeof(DatabaseInfo)), Db.Snapshot(info));
                 tx.Commit();
             }
         }

@@ -119,7 +119,7 @@ namespace Ifs.Uma.Framework.Data
         {
             return Task.Run(() =>
             {
-                var changed = _db.Db.Submit(_rows, new List<KeyValuePair<string, Dictionary<string, object>>>(), true);
+                var changed = _db.Db.Submit(_rows, null, true);
                 _rows.RemoveAll(i => i.Delete);
                 _db.RaiseDataChanged(changed, null);
             });
@@ -176,7 +176,7 @@ namespace Ifs.Uma.Framework.Data
             return TransitionRow.GetValues().Select(v =>
             {
                 var col = table?.Columns.FirstOrDefault(i => i.Name == v.Key);
-                var display = col == null ? v.Key : Ifs.Uma.UI.Model.UiMetaModel.DisplayName(col.Property.DeclaringType == table.RowType ? table.RowType : table.RowType, col.Property.Name);
+                var display = col == null ? v.Key : Ifs.Uma.UI.Model.UiMetaModel.DisplayName(table.RowType, col.Property.Name);
                 return new TransitionChange(new TransitionMember(v.Key, display), v.Value);
             }).ToList();
         }
@@ -188,7 +188,7 @@ namespace Ifs.Uma.Framework.Data
             TransitionRow.SyncState = TransitionSyncState.Pending;
             TransitionRow.ErrorMessage = null;
             var tracked = new List<TrackedRow> { new TrackedRow { Row = TransitionRow, Snapshot = null } };
-            _db.Db.Submit(tracked, new List<KeyValuePair<string, Dictionary<string, object>>>(), false);
+            _db.Db.Submit(tracked);
             _db.RaiseDataChanged(new[] { typeof(TransitionRow) }, null);
         }
 
@@ -198,7 +198,7 @@ namespace Ifs.Uma.Framework.Data
             return Task.Run(() =>
             {
                 var tracked = new List<TrackedRow> { new TrackedRow { Row = TransitionRow, Delete = true } };
-                _db.Db.Submit(tracked, new List<KeyValuePair<string, Dictionary<string, object>>>(), false);
+                _db.Db.Submit(tracked);
                 _db.RaiseDataChanged(new[] { typeof(TransitionRow) }, null);
             });
         }

@@ -109,8 +109,7 @@ namespace Ifs.Uma.UI.Model
         {
             if (Current != null && typeof(RowBase).IsAssignableFrom(rowType))
             {
-                var table = new MetaTable(rowType);
-                if (Current._labels.TryGetValue(table.TableName + "." + MetaModel.ToServerName(propertyName), out var label)) return label;
+                if (Current._labels.TryGetValue(MetaTable.ServerName(rowType) + "." + MetaModel.ToServerName(propertyName), out var label)) return label;
             }
             return propertyName;
         }
