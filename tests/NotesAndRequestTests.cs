@@ -41,6 +41,9 @@ namespace TimeTracker.Tests
             Assert.True(await (await Open()).DeleteAsync());
             await t.Refresh();
             Assert.False(t.DayVm(15).HasNote);
+            var other = t.Resolve<TimeRegNotesFormData>();
+            await other.LoadAsync(new NotesParameters(t.DayVm(9)) { Note = t.DayVm(9).TimeRegNotesRow });
+            Assert.Equal(FieldEditState.Add, other.Form.EditState);
         }
 
         [Fact]
