@@ -431,11 +431,11 @@ namespace Ifs.Uma.Framework.UI
         }
 
         /// <summary>Adds a lookup over the summary the expression names, in place of the given field,
-        /// which stays in the form, hidden, so that GetField still finds it by its path.</summary>
+        /// which stays in the form, hidden, so that GetField still finds it by its path; the lookup takes its required flag.</summary>
         public LookupField AddLookupField<TSummary>(string name, Expression<Func<T, TSummary>> summary, IUiController uiController, Field replacedField)
         {
             var path = Path(summary);
-            var field = new LookupField(path, _formData, path) { Name = name };
+            var field = new LookupField(path, _formData, path) { Name = name, IsRequired = replacedField?.IsRequired ?? false };
             var index = replacedField == null ? -1 : Form.FieldList.IndexOf(replacedField);
             if (index >= 0) { replacedField.IsVisible = false; Form.FieldList.Insert(index, field); }
             else Form.FieldList.Add(field);

@@ -77,11 +77,15 @@ namespace TimeTracker.Tests
             using var t = await StartAsync();
             var f = t.Resolve<WageCodeHoursFormData>();
             await f.LoadAsync(new WageCodeHoursParameters(t.DayVm(21)));
+            var hours = f.Field("DiaryResult.WageHours");
+            hours.Value = 2d;
+            Assert.False(await f.SaveChangesAsync());
+            await t.Refresh();
+            Assert.Empty(t.DayVm(21).TimePersDiariesTransactionResults);
             t.Lookups.QueuePick<WageCodeSummary>(i => i.WageCode.WageCode == "NORMAL");
             f.Tap("WageCodeLookup");
             Assert.Equal(new[] { "DOC", "FLEXACC", "NORMAL", "OT50", "VAC" },
                 t.Lookups.Offered.Single().Cast<WageCodeSummary>().Select(i => i.WageCode.WageCode).OrderBy(i => i));
-            var hours = f.Field("DiaryResult.WageHours");
             foreach (var refused in new[] { 0d, -1d })
             {
                 hours.Value = refused;
