@@ -567,11 +567,42 @@ namespace Ifs.Uma.Database
             return changed;
         }
 
+        /// <summary>Queues a change; an update of a row whose own change failed goes into that change,
+        /// which turns Pending again with its error cleared, so that the corrected row is sent.</summary>
         private void WriteTransition(SqliteConnection c, SqliteTransaction tx, string tableName, long rowId, string operation, Dictionary<string, object> values)
         {
+            var transitions = Model.Get(typeof(TransitionRow));
             var transition = new TransitionRow { TableName = tableName, ModifiedRowId = rowId, Operation = operation, SyncState = TransitionSyncState.Pending };
-            transition.SetValues(values.ToDictionary(i => i.Key, i => i.Value == null ? null : Convert.ToString(i.Value, CultureInfo.InvariantCulture)));
-            Insert(c, tx, Model.Get(typeof(TransitionRow)), Snapshot(transition));
+            var text = values.ToDictionary(i => i.Key, i => i.Value == null ? null : Convert.ToString(i.Value, CultureInfo.InvariantCulture));
+            if (operation == "Update")
+            {
+                using (var cmd = c.CreateCommand())
+                {
+                    cmd.Transaction = tx;
+                    cmd.CommandText = $"SELECT row_id, data FROM \"{transitions.TableName}\" WHERE table_name = $t AND modified_row_id = $r AND sync_state = $f";
+                    cmd.Parameters.AddWithValue("$t", tableName);
+                    cmd.Parameters.AddWithValue("$r", rowId);
+                    cmd.Parameters.AddWithValue("$f", ToDb(TransitionSyncState.Failed));
+                    using (var r = cmd.ExecuteReader())
+                    {
+                        if (r.Read())
+                        {
+                            transition.RowId = r.GetInt64(0);
+                            transition.Data = r.IsDBNull(1) ? null : r.GetString(1);
+                        }
+                    }
+                }
+            }
+            if (transition.RowId == 0)
+            {
+                transition.SetValues(text);
+                Insert(c, tx, transitions, Snapshot(transition));
+                return;
+            }
+            var merged = transition.GetValues();
+            foreach (var v in text) merged[v.Key] = v.Value;
+            transition.SetValues(merged);
+            Update(c, tx, transitions, transition.RowId, new Dictionary<string, object> { ["data"] = transition.Data, ["sync_state"] = ToDb(TransitionSyncState.Pending), ["error_message"] = null });
         }
 
         /// <summary>Loads the rows of an XML document: one element per row named after its table, one attribute per column.</summary>

@@ -69,11 +69,15 @@ namespace TimeTracker.Tests
             var server = new Ifs.Cloud.Client.CloudServer();
             await t.App.ActivateAsync(server);
             t.WireCalendar();
-            Assert.True(await t.AddProjectHours(14, "MOVE", 4));
-            var failed = await t.Transition("project_transaction", "Activity A200 is closed");
+            Assert.True(await t.AddProjectHours(15, "MOVE", 2.5));
+            server.RefuseWith = "Activity A200 is closed";
+            t.Calendar.RequestSync();
             await t.Refresh();
             Assert.Equal(SynchronizationState.Errored, t.Calendar.SyncState);
             Assert.EndsWith("Activity A200 is closed", t.Calendar.SyncMessage);
+            server.RefuseWith = null;
+            var data = t.Resolve<IDataHandler>();
+            var failed = new TransitionData(t.Db, await data.GetFailedTransactionAsync());
 
             TransitionEditMapper.Initialize(t.Calendar);
             var opened = 0;
@@ -85,16 +89,25 @@ namespace TimeTracker.Tests
             Assert.Equal(FieldEditState.ReadOnly, (await t.ProjectHours(day, row)).Form.EditState);
             var f = await t.ProjectHours(day, row, failed);
             Assert.Equal(FieldEditState.Edit, f.Form.EditState);
-            f.Field("ProjectResult.InternalQuantity").Value = 3d;
+            f.Field("ProjectResult.InternalQuantity").Value = 3.25;
             Assert.True(await f.SaveChangesAsync());
+            await t.Refresh();
+            var sent = Assert.Single(server.Received);
+            Assert.Equal("Insert", sent.Operation);
+            Assert.Equal("3.25", new TransitionData(t.Db, sent).GetTransitionChanges().Single(i => i.Member.DisplayName == "Hours").Value);
+            Assert.Null(await data.GetFailedTransactionAsync());
+            Assert.Equal(SynchronizationState.OK, t.DayVm(15).SyncState);
+
+            Assert.True(await t.AddProjectHours(14, "MOVE", 4));
+            var refused = await t.Transition("project_transaction", "Activity A200 is closed");
+            row = TransitionEditMapper.GetTransitionRecord<ProjectTransactionRow>(refused);
+            f = await t.ProjectHours(TransitionEditMapper.GetDayVm(row.AccountDay), row, refused);
             t.Dialogs.QueueAnswer(true);
             Assert.True(await f.DeleteAsync());
             await t.Refresh();
-            var data = t.Resolve<IDataHandler>();
             Assert.Null(await data.GetFailedTransactionAsync());
-            Assert.Equal("3", new TransitionData(t.Db, server.Received.Single()).GetTransitionChanges().Single(i => i.Member.DisplayName == "Hours").Value);
+            Assert.Single(server.Received);
             Assert.Equal(SynchronizationState.OK, t.DayVm(14).SyncState);
-            Assert.Equal(3, t.DayVm(14).ProjectHours);
 
             var n = t.Resolve<TimeRegNotesFormData>();
             await n.LoadAsync(new NotesParameters(t.DayVm(13)) { Note = t.DayVm(13).TimeRegNotesRow });
