@@ -158,13 +158,14 @@ namespace Ifs.Uma.Framework
             StartSession();
         }
 
-        /// <summary>Activation against a server: the comms identify the client, then the session starts with sync.</summary>
+        /// <summary>Activation against a server: the comms identify the client, the data the server
+        /// sends (if any) is loaded as the try-me start loads the demo data, then the session starts with sync.</summary>
         public Task ActivateAsync(CloudServer server)
         {
             Comms = CreateTouchAppsComms(null);
             Comms.Server = server;
             Comms.Activate();
-            _db.Initialize(null);
+            _db.Initialize(server.ActivationData);
             StartSession();
             return Task.CompletedTask;
         }

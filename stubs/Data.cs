@@ -715,7 +715,7 @@ namespace Ifs.Uma.Database
 
         /// <summary>
         /// Initialises the database in one transaction: OnInitializeStarted clears what the app
-        /// reloads; given data (the demo data) replaces every table.
+        /// reloads; given data (the demo data, or the server's at activation) replaces every table.
         /// </summary>
         internal void Initialize(XDocument data)
         {
@@ -727,7 +727,7 @@ namespace Ifs.Uma.Database
                 Db.Clear(command, Db.Model.Get(typeof(DatabaseInfo)));
                 if (data != null)
                 {
-                    // Demo data replaces everything the database holds.
+                    // Given data replaces everything the database holds.
                     foreach (var table in Db.Model.Tables) Db.Clear(command, table);
                     Db.Load(command, data);
                 }

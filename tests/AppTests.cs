@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using Ifs.Cloud.Client;
 using Ifs.Uma.Framework.Parameters;
 using Ifs.Uma.Services.Sync;
@@ -35,37 +36,43 @@ namespace TimeTracker.Tests
         [Fact]
         public async Task J2_ActivationSendsBlankDeviceDetailsAndSyncUploadsOrFails()
         {
-            using var t = await TestApp.StartAsync(false);
-            var server = new CloudServer();
+            using var t = TestApp.Create();
+            using var demo = typeof(TimeTrackerApp).Assembly.GetManifestResourceStream("TimeTracker.Data.TryMeModeData.xml");
+            var server = new CloudServer { ActivationData = XDocument.Load(demo) };
             await t.App.ActivateAsync(server);
             t.WireCalendar();
             Assert.Equal("TimeTracker10", server.ClientInfo.AppName);
             Assert.Equal(new[] { "", "", "" }, new[] { server.Activation.Carrier, server.Activation.Brand, server.Activation.Model });
             Assert.True(t.App.TryResolve(out SyncService _));
+            Assert.Equal("JSMITH", t.Resolve<IUser>().PersonId);
 
-            await SaveNote(t, 15, "Sync me");
-            Assert.Equal(SynchronizationState.Pending, t.DayVm(15).SyncState);
+            // Only a try-me start anchors the calendar on the demo month, and it is process-wide, so
+            // the days are taken from the calendar's own range.
+            var days = t.Calendar.Calendar.AllDays.Skip(10).Take(2).Select(i => i.Date).ToArray();
+            DayVM Day(int i) => t.DayVm(days[i]);
+            await SaveNote(t, Day(0), "Sync me");
+            Assert.Equal(SynchronizationState.Pending, Day(0).SyncState);
             t.App.NotifyApplicationFocused();
             await t.Refresh();
             Assert.Equal("time_reg_notes", server.Received.Single().TableName);
-            Assert.Equal(SynchronizationState.OK, t.DayVm(15).SyncState);
+            Assert.Equal(SynchronizationState.OK, Day(0).SyncState);
 
-            server.RefuseWith = "Day 16 is locked";
+            server.RefuseWith = "The day is locked";
             var failing = false;
             t.Resolve<IEventAggregator>().GetEvent<SyncIsFailingEvent>().Subscribe(() => failing = true);
-            await SaveNote(t, 16, "Refuse me");
+            await SaveNote(t, Day(1), "Refuse me");
             t.App.RequestSync();
             await t.Refresh();
             Assert.True(failing);
             Assert.Equal(SynchronizationState.Errored, t.Calendar.SyncState);
-            Assert.EndsWith("Day 16 is locked", t.Calendar.SyncMessage);
-            Assert.True(t.Day(16).HasNotifiableErrors);
+            Assert.EndsWith("The day is locked", t.Calendar.SyncMessage);
+            Assert.True(t.Day(days[1]).HasNotifiableErrors);
         }
 
-        internal static async Task SaveNote(TestApp t, int day, string text)
+        internal static async Task SaveNote(TestApp t, DayVM day, string text)
         {
             var form = t.Resolve<TimeRegNotesFormData>();
-            await form.LoadAsync(new NotesParameters(t.DayVm(day)));
+            await form.LoadAsync(new NotesParameters(day));
             form.Note.NoteText = text;
             Assert.True(await form.SaveChangesAsync());
             await t.Refresh();
@@ -75,7 +82,7 @@ namespace TimeTracker.Tests
         public async Task J21_ExportCopiesTheDatabaseWithTheChange()
         {
             using var t = await TestApp.StartAsync();
-            await SaveNote(t, 15, "Exported note");
+            await SaveNote(t, t.DayVm(15), "Exported note");
             await t.App.ExportDatabase();
             var copy = Path.Combine(t.Folder, "Export", "TimeTracker.db");
             using var c = new SqliteConnection("Data Source=" + copy + ";Pooling=False");

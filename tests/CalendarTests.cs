@@ -87,7 +87,7 @@ namespace TimeTracker.Tests
             Assert.Equal(SynchronizationState.OK, t.Calendar.SyncState);
 
             server.RefuseWith = "Refused";
-            await AppTests.SaveNote(t, 15, "Refused note");
+            await AppTests.SaveNote(t, t.DayVm(15), "Refused note");
             t.Calendar.RequestSync();
             await t.Refresh();
             Assert.Equal(SynchronizationState.Errored, t.DayVm(15).SyncState);
