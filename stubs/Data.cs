@@ -573,7 +573,6 @@ namespace Ifs.Uma.Database
         {
             var transitions = Model.Get(typeof(TransitionRow));
             var transition = new TransitionRow { TableName = tableName, ModifiedRowId = rowId, Operation = operation, SyncState = TransitionSyncState.Pending };
-            var text = values.ToDictionary(i => i.Key, i => i.Value == null ? null : Convert.ToString(i.Value, CultureInfo.InvariantCulture));
             if (operation == "Update")
             {
                 using (var cmd = c.CreateCommand())
@@ -593,16 +592,11 @@ namespace Ifs.Uma.Database
                     }
                 }
             }
-            if (transition.RowId == 0)
-            {
-                transition.SetValues(text);
-                Insert(c, tx, transitions, Snapshot(transition));
-                return;
-            }
             var merged = transition.GetValues();
-            foreach (var v in text) merged[v.Key] = v.Value;
+            foreach (var v in values) merged[v.Key] = v.Value == null ? null : Convert.ToString(v.Value, CultureInfo.InvariantCulture);
             transition.SetValues(merged);
-            Update(c, tx, transitions, transition.RowId, new Dictionary<string, object> { ["data"] = transition.Data, ["sync_state"] = ToDb(TransitionSyncState.Pending), ["error_message"] = null });
+            if (transition.RowId == 0) Insert(c, tx, transitions, Snapshot(transition));
+            else Update(c, tx, transitions, transition.RowId, new Dictionary<string, object> { ["data"] = transition.Data, ["sync_state"] = ToDb(TransitionSyncState.Pending), ["error_message"] = null });
         }
 
         /// <summary>Loads the rows of an XML document: one element per row named after its table, one attribute per column.</summary>

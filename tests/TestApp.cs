@@ -92,11 +92,11 @@ namespace TimeTracker.Tests
 
         public TimeTrackerDay Day(DateTime date) => Calendar.Calendar.AllDays.Single(i => i.Date == date);
 
-        public TimeTrackerDay Day(int november) => Day(new DateTime(2018, 11, november));
+        public TimeTrackerDay Day(int november) => Day(FormHelpers.Nov(november));
 
         public DayVM DayVm(DateTime date) => Calendar.GetProjectHoursVm(Day(date));
 
-        public DayVM DayVm(int november) => DayVm(new DateTime(2018, 11, november));
+        public DayVM DayVm(int november) => DayVm(FormHelpers.Nov(november));
 
         /// <summary>Waits for the calendar's own refreshes to end, then refreshes it once more, as the host redraws.</summary>
         public async Task Refresh()
