@@ -110,6 +110,9 @@ namespace TimeTracker.Tests
             f.Field("OutTime").Value = Nov(13, 10);
             Assert.False(await f.SaveChangesAsync());
             Assert.Equal("End time: the end must be after the start.", f.Field("OutTime").ValidationMessage);
+            f.Field("InTime").Value = Nov(13, 9);
+            Assert.False(await f.SaveChangesAsync());
+            Assert.Equal("End time overlaps another interval on this day.", f.Field("OutTime").ValidationMessage);
 
             var lunch = await t.Clocking(14, Lunch);
             lunch.Field("InTime").Value = Nov(14, 7, 30);

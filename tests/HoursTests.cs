@@ -41,6 +41,14 @@ namespace TimeTracker.Tests
             await t.Refresh();
             Assert.Empty(t.DayVm(14).ProjectTransactions);
             Assert.Equal(0, t.DayVm(14).ProjectHours);
+
+            // A second activity with the same project, sub-project, description and cost code: the
+            // refresh still links day 13's hours, to the first of the two.
+            var ctx = t.Db.CreateDataContext();
+            ctx.ProjectActivities.Attach(new ProjectActivityRow { ActivitySeq = 100005, ActivityNo = "A300", Company = "WLT", Description = "Floor plan design", ProjectId = "P1001", SubProjectId = "10", ReportCostCode = "LABOUR", ShortName = "LAYOUT" });
+            ctx.SubmitChanges(false);
+            await t.Refresh();
+            Assert.Equal(t.DayVm(13).ProjectActivities.First(i => i.ShortName == "DESIGN").ActivityLinkPsuedoId, t.DayVm(13).ProjectTransactions.Single().ActivityLinkPsuedoId);
         }
 
         [Fact]

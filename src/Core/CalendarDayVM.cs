@@ -58,12 +58,11 @@ namespace TimeTracker.Core
             get
             {
                 // int.MinValue means no bar. Example: 6 booked of 8 present hours gives 75; any
-                // result above 100 is capped at 100. PresHours of zero gives an infinite quotient,
-                // and that cast is undefined.
+                // result above 100 is capped at 100 before the cast, so zero PresHours gives 100.
                 if (DayVm.DailyScheduleHours <= 0 || DayVm.PCTotalHours <= 0)
                     return int.MinValue;
 
-                return Math.Min((int) (DayVm.PCTotalHours/DayVm.PresHours*100), 100);
+                return (int) Math.Min(DayVm.PCTotalHours/DayVm.PresHours*100, 100);
             }
         }
 

@@ -413,7 +413,7 @@ namespace TimeTracker.Core
 
             foreach (var item in ProjectTransactions)
             {
-                var any = ProjectActivities.SingleOrDefault(i => i.ProjectId == item.ProjectId
+                var any = ProjectActivities.FirstOrDefault(i => i.ProjectId == item.ProjectId
                                                               && i.SubProjectId == item.SubProjectId
                                                               && i.Description == item.ActivityDesc
                                                               && i.ReportCostCode == item.ReportCostCode);

@@ -468,11 +468,11 @@ namespace TimeTracker.Core.Forms
         {
             // Half-open on each side: a row that starts exactly at high, or ends exactly at low,
             // is not counted, so back-to-back intervals such as 08:00–12:00 and 12:00–13:00 are
-            // allowed. A row lying wholly around [low, high] matches neither test; ValidateEdit's
-            // single-point checks report such a row only after this check has already passed.
+            // allowed. A row lying wholly around [low, high] is counted too.
             return GetOtherRows(excludeRow).Where(i =>
                         ((i.InTime >= low && i.InTime < high))
-                        || ((i.OutTime > low && i.OutTime <= high)));
+                        || ((i.OutTime > low && i.OutTime <= high))
+                        || ((i.InTime <= low && i.OutTime >= high)));
         }
 
         private IEnumerable<TimePersDiaryClockingRow> GetOtherRows(TimePersDiaryClockingRow excludeRow)

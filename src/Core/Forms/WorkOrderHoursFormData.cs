@@ -353,9 +353,9 @@ namespace TimeTracker.Core.Forms
             builder.GetField(builder.Path(x => x.WorkOrderResult.ResourceGroupDesc)).Label = string.Empty;
             builder.GetField(builder.Path(x => x.WorkOrderResult.SalesPartDesc)).Label = string.Empty;
 
-            // This sets the hours field's Editability to ReadOnly, the same as the lookup fields,
-            // so edits rely on the form's edit state.
-            builder.GetField(builder.Path(x => x.WorkOrderResult.Quantity)).Editability = FieldEditability.ReadOnly;
+            // The hours are typed, so the field is Editable, unlike the lookup fields; edits still
+            // rely on the form's edit state.
+            builder.GetField(builder.Path(x => x.WorkOrderResult.Quantity)).Editability = FieldEditability.Editable;
 
             builder.GetField(builder.Path(x => x.WorkOrderResult.WoDesc)).FixName();
             builder.GetField(builder.Path(x => x.WorkOrderResult.TaskDesc)).FixName();

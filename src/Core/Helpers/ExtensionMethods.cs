@@ -97,8 +97,8 @@ namespace TimeTracker.Core.Helpers
         return null;
       }
       // The length sort keeps ties in their original order, so the first of equally long strings
-      // wins.
-      return strings.OrderByDescending(i => i.Length).First();
+      // wins; a null entry counts as empty.
+      return strings.OrderByDescending(i => i?.Length ?? 0).First();
     }
 
     /// <summary>
