@@ -469,8 +469,8 @@ namespace TimeTracker.Core
 
         public bool IsPendingDelete(RowBase row)
         {
-            // Matches deleted rows by ObjId; a row with no ObjId (not yet on the server) only by its own type and RowId.
-            // A null row is never pending delete.
+            // Matches deleted rows by ObjId; a row with no ObjId (not yet on the server) only by its
+            // own type and RowId. A null row is never pending delete.
             return row != null && this.Data.DeletedRows.HasAny(i => row.ObjId != null ? i.ObjId == row.ObjId : i.RowId == row.RowId && i.GetType() == row.GetType());
         }
 
