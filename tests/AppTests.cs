@@ -20,7 +20,7 @@ namespace TimeTracker.Tests
     public class AppTests
     {
         [Fact]
-        public async Task J1_TryMeStartReadsUserAndFlagsFromDemoRows()
+        public async Task TryMeStartReadsUserAndFlagsFromDemoRows()
         {
             using var t = await TestApp.StartAsync(false);
             Assert.True(ApplicationData.Instance.InTryMeMode);
@@ -34,7 +34,7 @@ namespace TimeTracker.Tests
         }
 
         [Fact]
-        public async Task J2_ActivationSendsBlankDeviceDetailsAndSyncUploadsOrFails()
+        public async Task ActivationSendsBlankDeviceDetailsAndSyncUploadsOrFails()
         {
             using var t = TestApp.Create();
             using var demo = typeof(TimeTrackerApp).Assembly.GetManifestResourceStream("TimeTracker.Data.TryMeModeData.xml");
@@ -79,7 +79,7 @@ namespace TimeTracker.Tests
         }
 
         [Fact]
-        public async Task J21_ExportCopiesTheDatabaseWithTheChange()
+        public async Task ExportCopiesTheDatabaseWithTheChange()
         {
             using var t = await TestApp.StartAsync();
             await SaveNote(t, t.DayVm(15), "Exported note");
@@ -93,7 +93,7 @@ namespace TimeTracker.Tests
         }
 
         [Fact]
-        public async Task J22_AdminEditsNeedAStartedSession()
+        public async Task AdminEditsNeedAStartedSession()
         {
             using var t = TestApp.Create();
             Assert.False(t.App.AreAdminEditsAllowed());

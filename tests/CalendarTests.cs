@@ -15,7 +15,7 @@ namespace TimeTracker.Tests
     public class CalendarTests
     {
         [Fact]
-        public async Task J3_MonthShowsFlagsAlertsAndStates()
+        public async Task MonthShowsFlagsAlertsAndStates()
         {
             using var t = await TestApp.StartAsync();
             var november = t.Calendar.Calendar.AllMonths.Single(i => i.Date == new DateTime(2018, 11, 1));
@@ -33,7 +33,7 @@ namespace TimeTracker.Tests
         }
 
         [Fact]
-        public async Task J4_MultiSelectFillsAndSplitsTheRange()
+        public async Task MultiSelectFillsAndSplitsTheRange()
         {
             using var t = await TestApp.StartAsync();
             t.Calendar.Calendar.IsMultiSelectDayAction = true;
@@ -51,7 +51,7 @@ namespace TimeTracker.Tests
         }
 
         [Fact]
-        public async Task J5_DaySummaryAndDetailSumTheDaysRows()
+        public async Task DaySummaryAndDetailSumTheDaysRows()
         {
             using var t = await TestApp.StartAsync();
             var day = t.DayVm(13);
@@ -62,7 +62,7 @@ namespace TimeTracker.Tests
         }
 
         [Fact]
-        public async Task J6_SyncStateShowsPendingResultsErrorsAndResets()
+        public async Task SyncStateShowsPendingResultsErrorsAndResets()
         {
             using var t = await TestApp.StartAsync(false);
             var server = new CloudServer();
@@ -96,7 +96,7 @@ namespace TimeTracker.Tests
         }
 
         [Fact]
-        public async Task J7_ConfirmAndUnconfirmQueueTheRange()
+        public async Task ConfirmAndUnconfirmQueueTheRange()
         {
             using var t = await TestApp.StartAsync();
             await t.Calendar.ConfirmDays(new[] { t.Day(16), t.Day(12), t.Day(13), t.Day(15) });

@@ -13,7 +13,7 @@ namespace TimeTracker.Tests
     public class HoursTests
     {
         [Fact]
-        public async Task J13ProjectHoursAreAddedEditedAndDeleted()
+        public async Task ProjectHoursAreAddedEditedAndDeleted()
         {
             using var t = await StartAsync();
             Assert.False(await t.AddProjectHours(14, "MOVE", 0));
@@ -52,7 +52,7 @@ namespace TimeTracker.Tests
         }
 
         [Fact]
-        public async Task J14WorkOrderHoursAreAddedOnAWorkOrderAndTask()
+        public async Task WorkOrderHoursAreAddedOnAWorkOrderAndTask()
         {
             using var t = await StartAsync();
             var f = t.Resolve<WorkOrderHoursFormData>();
@@ -80,7 +80,7 @@ namespace TimeTracker.Tests
         }
 
         [Fact]
-        public async Task J15WageCodeHoursOnAManualResultsDay()
+        public async Task WageCodeHoursOnAManualResultsDay()
         {
             using var t = await StartAsync();
             var f = t.Resolve<WageCodeHoursFormData>();

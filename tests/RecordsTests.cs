@@ -20,7 +20,7 @@ namespace TimeTracker.Tests
     public class RecordsTests
     {
         [Fact]
-        public async Task J18AbsenceLimitsTable()
+        public async Task AbsenceLimitsTable()
         {
             using var t = await StartAsync();
             var table = new AbsenceLimitsTableListVM(t.DayVm(14).AbsenceLimits);
@@ -41,7 +41,7 @@ namespace TimeTracker.Tests
         }
 
         [Fact]
-        public async Task J19DayRecordsAndCards()
+        public async Task DayRecordsAndCards()
         {
             using var t = await StartAsync();
             var day = t.DayVm(13);
@@ -63,7 +63,7 @@ namespace TimeTracker.Tests
         }
 
         [Fact]
-        public async Task J20EditAFailedOrPendingChange()
+        public async Task EditAFailedOrPendingChange()
         {
             using var t = await StartAsync(false);
             var server = new Ifs.Cloud.Client.CloudServer();
