@@ -39,16 +39,16 @@ namespace TimeTracker.Tests
             using var t = await StartAsync();
             var full = new CalendarDayVM(t.DayVm(13));
             Assert.Equal(new[] { 100, 100, 75, 100, 66, 33, 25, 50 }, new[] { full.JobHoursPercentage, full.PCJobHoursPercentage, full.PCWageHoursPercentage,
-                full.WageHoursPercentage, full.PCProjectHoursPercentage, full.PCWorkOderHoursPercentage, full.PCAbsencerHoursPercentage, full.PCRemWageHoursPercentage });
+                full.WageHoursPercentage, full.PCProjectHoursPercentage, full.PCWorkOrderHoursPercentage, full.PCAbsenceHoursPercentage, full.PCRemWageHoursPercentage });
             Assert.Equal((false, ' ', DayVM.DisplayState.Green), (full.ShowAlert, full.AlertStatus.Icon, full.State));
 
             var empty = new CalendarDayVM(t.DayVm(14));
             Assert.Equal((true, '!', DayVM.DisplayState.Red), (empty.ShowAlert, empty.AlertStatus.Icon, empty.State));
-            Assert.Equal((int.MinValue, int.MinValue, 0), (empty.JobHoursPercentage, empty.PCJobHoursPercentage, empty.PCWageHoursPercentage));
+            Assert.Equal((DayVM.NO_PROGRESS, DayVM.NO_PROGRESS, 0), (empty.JobHoursPercentage, empty.PCJobHoursPercentage, empty.PCWageHoursPercentage));
 
             var weekend = new CalendarDayVM(t.DayVm(10));
             Assert.Equal((false, false, DayVM.DisplayState.Off), (weekend.ShowAlert, weekend.ShowDayProgress, weekend.State));
-            Assert.Equal((int.MinValue, int.MinValue), (weekend.PCWageHoursPercentage, weekend.PCAbsencerHoursPercentage));
+            Assert.Equal((DayVM.NO_PROGRESS, DayVM.NO_PROGRESS), (weekend.PCWageHoursPercentage, weekend.PCAbsenceHoursPercentage));
 
             Assert.True(await t.AddProjectHours(14, "MOVE", 4));
             var partial = new CalendarDayVM(t.DayVm(14));

@@ -57,10 +57,10 @@ namespace TimeTracker.Core
         {
             get
             {
-                // int.MinValue means no bar. Example: 6 booked of 8 present hours gives 75; any
+                // DayVM.NO_PROGRESS means no bar. Example: 6 booked of 8 present hours gives 75; any
                 // result above 100 is capped at 100 before the cast, so zero PresHours gives 100.
                 if (DayVm.DailyScheduleHours <= 0 || DayVm.PCTotalHours <= 0)
-                    return int.MinValue;
+                    return DayVM.NO_PROGRESS;
 
                 return (int) Math.Min(DayVm.PCTotalHours/DayVm.PresHours*100, 100);
             }
@@ -71,7 +71,7 @@ namespace TimeTracker.Core
             get
             {
                 if (DayVm.DailyScheduleHours <= 0)
-                    return int.MinValue;
+                    return DayVM.NO_PROGRESS;
 
                 // Example: 7.5 present of 8 scheduled gives 93, because the cast truncates 93.75.
                 return Math.Min((int) (DayVm.PresHours/DayVm.DailyScheduleHours*100), 100);
@@ -83,7 +83,7 @@ namespace TimeTracker.Core
             get
             {
                 if (DayVm.DailyScheduleHours <= 0 || DayVm.TotalHours <= 0)
-                    return int.MinValue;
+                    return DayVM.NO_PROGRESS;
 
                 //Act Hrs / Sch Hrs
                 return Math.Min((int) (DayVm.TotalHours/DayVm.DailyScheduleHours*100), 100);
@@ -95,7 +95,7 @@ namespace TimeTracker.Core
             get
             {
                 if (DayVm.DailyScheduleHours <= 0)
-                    return int.MinValue;
+                    return DayVM.NO_PROGRESS;
 
                 var   totalWageHours = DayVm.TimePersDiariesTransactionResults.Sum(i=>i.WageHours);
                 double scheduledHours = DayVm.DailyScheduleHours;
@@ -110,7 +110,7 @@ namespace TimeTracker.Core
             get
             {
                 if (DayVm.DailyScheduleHours <= 0 || DayVm.PCTotalHours <= 0)
-                    return int.MinValue;
+                    return DayVM.NO_PROGRESS;
 
                 // The share of the day's total taken by project hours, not a share of the
                 // schedule.
@@ -118,23 +118,23 @@ namespace TimeTracker.Core
             }
         }
 
-        public int PCWorkOderHoursPercentage
+        public int PCWorkOrderHoursPercentage
         {
             get
             {
                 if (DayVm.DailyScheduleHours <= 0 || DayVm.PCTotalHours <= 0)
-                    return int.MinValue;
+                    return DayVM.NO_PROGRESS;
 
                 return Math.Min((int) (DayVm.WorkOrderHours/DayVm.PCTotalHours*100), 100);
             }
         }
 
-        public int PCAbsencerHoursPercentage
+        public int PCAbsenceHoursPercentage
         {
             get
             {
                 if (DayVm.DailyScheduleHours <= 0)
-                    return int.MinValue;
+                    return DayVM.NO_PROGRESS;
 
                 return Math.Min((int) (DayVm.AbsenceHours/DayVm.DailyScheduleHours*100), 100);
             }
@@ -145,7 +145,7 @@ namespace TimeTracker.Core
             get
             {
                 if (DayVm.DailyScheduleHours <= 0)
-                    return int.MinValue;
+                    return DayVM.NO_PROGRESS;
 
                 // Negative when absence is larger than presence, and Math.Min leaves a negative
                 // value as it is.
@@ -167,9 +167,9 @@ namespace TimeTracker.Core
                 {
                     // Future days stay Off unless they already have hours. Full hours show Green,
                     // partial hours Amber, and past days with no hours Red.
-                    if (!DayVm.Day.IsInFuture || JobHoursPercentage != int.MinValue)
+                    if (!DayVm.Day.IsInFuture || JobHoursPercentage != DayVM.NO_PROGRESS)
                     {
-                        if (JobHoursPercentage != int.MinValue)
+                        if (JobHoursPercentage != DayVM.NO_PROGRESS)
                         {
                             return JobHoursPercentage == 100 ? DayVM.DisplayState.Green : DayVM.DisplayState.Amber;
                         }
@@ -187,7 +187,7 @@ namespace TimeTracker.Core
                 // Incomplete only for a day that is unconfirmed, is either in the past or has
                 // hours, and has JobHoursPercentage of exactly 100; every other day is Complete.
                 return (DayVm.HasScheduleData)
-                     ? (( !DayVm.Day.IsInFuture || JobHoursPercentage != int.MinValue)
+                     ? (( !DayVm.Day.IsInFuture || JobHoursPercentage != DayVM.NO_PROGRESS)
                         ? ( DayVm.Day.IsConfirmed
                             ? SubDisplayState.Complete       // if this is completed, the rest is unimportant
                             : (JobHoursPercentage != 100) ? SubDisplayState.Complete : SubDisplayState.Incomplete)
