@@ -132,7 +132,7 @@ namespace TimeTracker.Core
             }
         }
 
-        public string GeTimePersDiaryClockingRowSummary(TimePersDiaryClockingRow row)
+        public string GetTimePersDiaryClockingRowSummary(TimePersDiaryClockingRow row)
         {
             if (row.InPersClass == row.OutPersClass)
             {

@@ -621,7 +621,7 @@ namespace TimeTracker.Core
         /// Marks the day as having unsent changes, which SyncState reports as Pending, before the
         /// parent redraws it.
         /// </summary>
-        public void IsChanged()
+        public void MarkChanged()
         {
             Day.IsDirty = true;
             Parent.RefreshDay(Day);

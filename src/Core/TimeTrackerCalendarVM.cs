@@ -216,7 +216,7 @@ namespace TimeTracker.Core
         {
             // Matches on the exact AccountDay value, so a time-of-day part on either side gives no
             // match.
-            return this.Data.AllData.OfType<T>().Where(i => i.AccountDay == day).Cast<T>();
+            return this.Data.AllData.OfType<T>().Where(i => i.AccountDay == day);
         }
 
         public bool CanEditRecordType(Type recordType)
@@ -453,7 +453,7 @@ namespace TimeTracker.Core
         private async void OnSyncIsFailingEvent()
         {
             await this.Data.RefreshSyncData();
-            this.RefeshDaysState();
+            this.RefreshDaysState();
             this.OnRequestRefresh?.Invoke(this, EventArgs.Empty);
         }
 
@@ -461,7 +461,7 @@ namespace TimeTracker.Core
         {
             // Data must be reloaded before day states are recomputed, as they are read from it.
             await Data.Refresh();
-            this.RefeshDaysState();
+            this.RefreshDaysState();
             // Falls back to a placeholder name when no employee data loaded.
             TimeTracker.Core.Data.ApplicationData.Instance.LoggedInUserName = this.Data.HasData ? this.Data.Employee.InternalDisplayName : "<unknown>";
             this.OnRequestRefresh?.Invoke(this, EventArgs.Empty);
@@ -474,7 +474,7 @@ namespace TimeTracker.Core
             return row != null && this.Data.DeletedRows.HasAny(i => row.ObjId != null ? i.ObjId == row.ObjId : i.RowId == row.RowId && i.GetType() == row.GetType());
         }
 
-        private void RefeshDaysState()
+        private void RefreshDaysState()
         {
             lock (_dataChangeLock)
             {

@@ -666,7 +666,7 @@ namespace TimeTracker.Core.Forms
             // is set during UpdateData.
             SetSyncRequiredResultsFlag();
 
-            _parameters.Single.IsChanged();
+            _parameters.Single.MarkChanged();
 
             if (_parameters.IsTransitionEdit)
             {
@@ -703,7 +703,7 @@ namespace TimeTracker.Core.Forms
                 _parameters.Single.Parent.Data.AddDeletedRow(ClockResult);
             }
 
-            _parameters.Single.IsChanged();
+            _parameters.Single.MarkChanged();
 
             SetSyncRequiredResultsFlag();
 
@@ -897,7 +897,7 @@ namespace TimeTracker.Core.Forms
         private async Task ApplyChanges(DayVM day)
         {
             await _updateHandler.SubmitChangesAsync();
-            day.IsChanged();
+            day.MarkChanged();
         }
 
         protected override Form OnSetupForm()

@@ -132,7 +132,7 @@ namespace TimeTracker.Core.Forms
 
             await this._updateHandler.SubmitChangesAsync();
 
-            this._parameters.Single.IsChanged();
+            this._parameters.Single.MarkChanged();
 
             // Transition edits only take effect after a sync, so one is requested after each save.
             if (this._parameters.IsTransitionEdit)
@@ -170,7 +170,7 @@ namespace TimeTracker.Core.Forms
                 this._parameters.Single.Parent.Data.AddDeletedRow(this.ProjectResult);
             }
 
-            _parameters.Single.IsChanged();
+            _parameters.Single.MarkChanged();
 
             OnAfterDelete?.Invoke(this, EventArgs.Empty);
 

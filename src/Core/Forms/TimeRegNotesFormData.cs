@@ -110,7 +110,7 @@ namespace TimeTracker.Core.Forms
             else
             {
                 await _updateHandler.SubmitChangesAsync();
-                _parameters.Single.IsChanged();
+                _parameters.Single.MarkChanged();
                 if (_parameters.IsTransitionEdit)
                 {
                     _parameters.Single.Parent.RequestSync();
@@ -154,7 +154,7 @@ namespace TimeTracker.Core.Forms
                     _parameters.Single.Parent.Data.AddDeletedRow(Note);
                 }
                 // Parent is notified for both paths before listeners hear of the delete.
-                _parameters.Single.IsChanged();
+                _parameters.Single.MarkChanged();
                 if (OnAfterDelete != null)
                     OnAfterDelete(this, EventArgs.Empty);
                 return true;

@@ -126,7 +126,7 @@ namespace TimeTracker.Core.Forms
         {
 
             await _updateHandler.SubmitChangesAsync();
-            _parameters.Single.IsChanged();
+            _parameters.Single.MarkChanged();
 
             // Only transition edits need an explicit sync request after saving.
             if (_parameters.IsTransitionEdit)
@@ -172,7 +172,7 @@ namespace TimeTracker.Core.Forms
             }
 
 
-            _parameters.Single.IsChanged();
+            _parameters.Single.MarkChanged();
 
             if (OnAfterDelete != null)
             {

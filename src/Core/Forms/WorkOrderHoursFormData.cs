@@ -219,7 +219,7 @@ namespace TimeTracker.Core.Forms
 
                 await _updateHandler.SubmitChangesAsync();
                 // The parent day is told about the change only after the submit has succeeded.
-                _parameters.Single.IsChanged();
+                _parameters.Single.MarkChanged();
                 if (_parameters.IsTransitionEdit)
                     _parameters.Single.Parent.RequestSync();
 
@@ -258,7 +258,7 @@ namespace TimeTracker.Core.Forms
                 _parameters.Single.Parent.Data.AddDeletedRow(WorkOrderResult);
             }
 
-            _parameters.Single.IsChanged();
+            _parameters.Single.MarkChanged();
 
             // Raised only after a confirmed, completed delete. Cancelling the confirmation returns
             // false without raising it.

@@ -12,11 +12,11 @@ namespace TimeTracker.Core.VMs
     {
         public IEnumerable<TableListCellDefinition> Headers { get; } = new List<TableListCellDefinition>
         {
-            new TableListCellDefinition { Contents = "Type", Alignment = TableListCellDefinition.CellAligment.Left },
-            new TableListCellDefinition { Contents = "Limit", Alignment = TableListCellDefinition.CellAligment.Right},
-            new TableListCellDefinition { Contents = "Used", Alignment = TableListCellDefinition.CellAligment.Right },
-            new TableListCellDefinition { Contents = "Total", Alignment = TableListCellDefinition.CellAligment.Right },
-            new TableListCellDefinition { Contents = "Last Date", Alignment = TableListCellDefinition.CellAligment.Right }
+            new TableListCellDefinition { Contents = "Type", Alignment = TableListCellDefinition.CellAlignment.Left },
+            new TableListCellDefinition { Contents = "Limit", Alignment = TableListCellDefinition.CellAlignment.Right},
+            new TableListCellDefinition { Contents = "Used", Alignment = TableListCellDefinition.CellAlignment.Right },
+            new TableListCellDefinition { Contents = "Total", Alignment = TableListCellDefinition.CellAlignment.Right },
+            new TableListCellDefinition { Contents = "Last Date", Alignment = TableListCellDefinition.CellAlignment.Right }
         };
 
         public AbsenceLimitsTableListVM(IEnumerable<AbsenceLimitRow> dataSource)
@@ -39,26 +39,26 @@ namespace TimeTracker.Core.VMs
             return new List<TableListCellDefinition>
             {
                 new TableListCellDefinition
-                    { Alignment = TableListCellDefinition.CellAligment.Left, Contents = row.AbsTypeName },
+                    { Alignment = TableListCellDefinition.CellAlignment.Left, Contents = row.AbsTypeName },
                 new TableListCellDefinition
                 {
-                    Alignment = TableListCellDefinition.CellAligment.Right,
+                    Alignment = TableListCellDefinition.CellAlignment.Right,
                     Contents = $"{row.PropLimitDays.GetValueOrDefault():0}:{row.PropLimitHours.GetValueOrDefault():00}"
                 },
                 new TableListCellDefinition
                 {
-                    Alignment = TableListCellDefinition.CellAligment.Right,
+                    Alignment = TableListCellDefinition.CellAlignment.Right,
                     Contents =
                         $"{row.LimitDaysUsedToday.GetValueOrDefault():0}:{row.LimitHoursUsedToday.GetValueOrDefault():00}"
                 },
                 new TableListCellDefinition
                 {
-                    Alignment = TableListCellDefinition.CellAligment.Right,
+                    Alignment = TableListCellDefinition.CellAlignment.Right,
                     Contents = $"{row.LimitDaysUsed.GetValueOrDefault():0}:{row.LimitHoursUsed.GetValueOrDefault():00}"
                 },
                 new TableListCellDefinition
                 {
-                    Alignment = TableListCellDefinition.CellAligment.Right,
+                    Alignment = TableListCellDefinition.CellAlignment.Right,
                     Contents = $"{row.AbsDateTo.GetValueOrDefault():d}"
                 }
             };

@@ -7,9 +7,9 @@ namespace TimeTracker.Core.VMs
     {
         public string Contents { get; set; }
 
-        public CellAligment Alignment { get; set; }
+        public CellAlignment Alignment { get; set; }
 
-        public enum CellAligment
+        public enum CellAlignment
         {
             Left,
             Right,
