@@ -641,7 +641,7 @@ namespace Ifs.Uma.Database
         internal static object FromText(object raw, Type type, Type enumOverrides)
         {
             var t = Nullable.GetUnderlyingType(type) ?? type;
-            if (raw == null || (raw is string s0 && s0.Length == 0 && t != typeof(string)))
+            if (raw == null || (raw is string s && s.Length == 0 && t != typeof(string)))
                 return type.IsValueType && Nullable.GetUnderlyingType(type) == null ? Activator.CreateInstance(type) : null;
             if (t == typeof(string)) return Convert.ToString(raw, CultureInfo.InvariantCulture);
             if (t.IsEnum)

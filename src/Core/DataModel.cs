@@ -73,9 +73,7 @@ namespace TimeTracker.Core
         {
             get
             {
-                var pendingSync = EmpDailyScheduleInfo.HasAny(i => i.SyncRequiredRes == "TRUE");
-
-                return pendingSync;
+                return EmpDailyScheduleInfo.HasAny(i => i.SyncRequiredRes == "TRUE");
             }
         }
 
@@ -269,8 +267,8 @@ namespace TimeTracker.Core
         /// </summary>
         private void UnsetSyncMarkersInDataset(IEnumerable<RowBase> dataSet)
         {
-            var wasControlled = dataSet.OfType<IEditableData>().Where(i => i.SyncState != SynchronizationState.OK);
-            foreach (var item in wasControlled)
+            var markedRows = dataSet.OfType<IEditableData>().Where(i => i.SyncState != SynchronizationState.OK);
+            foreach (var item in markedRows)
             {
                 item.SyncState = SynchronizationState.OK;
                 item.SyncRow = null;
@@ -413,13 +411,13 @@ namespace TimeTracker.Core
 
             foreach (var item in ProjectTransactions)
             {
-                var any = ProjectActivities.FirstOrDefault(i => i.ProjectId == item.ProjectId
+                var matchingActivity = ProjectActivities.FirstOrDefault(i => i.ProjectId == item.ProjectId
                                                               && i.SubProjectId == item.SubProjectId
                                                               && i.Description == item.ActivityDesc
                                                               && i.ReportCostCode == item.ReportCostCode);
-                if (any != null)
+                if (matchingActivity != null)
                 {
-                    item.ActivityLinkPsuedoId = any.ActivityLinkPsuedoId;
+                    item.ActivityLinkPsuedoId = matchingActivity.ActivityLinkPsuedoId;
                 }
             }
         }

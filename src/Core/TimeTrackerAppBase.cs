@@ -226,11 +226,8 @@ namespace TimeTracker.Core
             // Resource stream
             Stream resourceStream = assembly.GetManifestResourceStream(assembly.GetName().Name + ".Data.UiMetaModelData.xml");
 
-            // No logger is given to the meta model parser.
-            ILogger logger = null;
-
-            // Return the IUiMetaModel
-            return UiMetaModel.FromStream(resourceStream, metaModel, logger);
+            // Return the IUiMetaModel; no logger is given to the meta model parser.
+            return UiMetaModel.FromStream(resourceStream, metaModel, null);
         }
 
         protected override async Task<string> GetDemoData()

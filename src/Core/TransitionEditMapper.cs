@@ -6,7 +6,6 @@ using Ifs.Uma.Data;
 using Ifs.Uma.UI;
 using TimeTracker.Core;
 using Ifs.Uma.Utility;
-using Ifs.Uma.Controls.CalendarControl;
 using Ifs.Uma.Framework.Data;
 namespace TimeTracker.Core
 {
@@ -62,7 +61,7 @@ namespace TimeTracker.Core
     {
       return new DayVM()
       {
-        Day = VM.Calendar.AllDays.Single(i => (DateTime)(CalendarDay)i == day),
+        Day = VM.Calendar.AllDays.Single(i => (DateTime)i == day),
         Parent = VM
       };
     }

@@ -35,7 +35,7 @@ namespace TimeTracker.Data
     void Initialize()
     {
       // Needs _vm and _vm.Parent set before construction ends, since it runs from the constructor.
-      Data = _vm.Parent.DataOfTypeForDay<T>((DateTime)(CalendarDay)_vm.Day);
+      Data = _vm.Parent.DataOfTypeForDay<T>((DateTime)_vm.Day);
     }
   }
 }

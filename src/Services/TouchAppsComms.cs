@@ -1,6 +1,8 @@
 using Ifs.Cloud.Client;
 using Ifs.Uma.Services.Comm.TouchApps;
 using Ifs.Uma.Utility;
+using TimeTracker.Core;
+using TimeTracker.Data;
 
 namespace TimeTracker.Services
 {
@@ -19,11 +21,11 @@ namespace TimeTracker.Services
             return new ClientInfo()
             {
                 ApplicationId = ApplicationInfo.ApplicationId,
-                AppName = "TimeTracker10",
-                PackageName = "TimeTracker10",
+                AppName = TimeTrackerAppBase.AppName,
+                PackageName = TimeTrackerAppBase.PackageName,
                 AppVersion = ApplicationInfo.Version,
                 ClientAppVendor = "IFS",
-                ProtocolVersion = "1.0",
+                ProtocolVersion = AppsDataContext.ProtocolVersion,
             };
         }
 

@@ -23,8 +23,8 @@ protected override string GetAppVersion()
 
 protected override string GetSchemaVersion()
 {
-	// Builds "1.0.1". The schema version is reported separately from the app version.
-	return "1.0." + 1.ToString();
+	// The schema version is reported separately from the app version.
+	return "1.0.1";
 }
 
 /// <summary>

@@ -207,16 +207,16 @@ namespace TimeTracker.Core.Services
                 if (keys == null)
                     return res;
 
-                var pKey = new List<ObjPrimaryKey>();
+                var primaryKeys = new List<ObjPrimaryKey>();
                 foreach (var key in keys)
                 {
                     // Each key is parsed against the work order entity's primary key layout, so
                     // keys must use the key-separated format that FromKeySeparatedValues expects.
-                    pKey.Add(ObjPrimaryKey.FromKeySeparatedValues(ctx.WorkOrders.Entity, key));
+                    primaryKeys.Add(ObjPrimaryKey.FromKeySeparatedValues(ctx.WorkOrders.Entity, key));
                 }
                 // Results come back in the order FindAll yields them, and keys with no stored work
                 // order add nothing.
-                foreach (var row in ctx.WorkOrders.FindAll(pKey))
+                foreach (var row in ctx.WorkOrders.FindAll(primaryKeys))
                     res.Add(row);
 
                 return res;

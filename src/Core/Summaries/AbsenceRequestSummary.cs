@@ -51,10 +51,10 @@ namespace TimeTracker.Core.Summaries
         {
             get
             { if (HolidayRequestTransaction == null) return string.Empty;
-                var startdate = HolidayRequestTransaction.AbsenceDescription;
-                if (!string.IsNullOrEmpty(startdate))
-                    startdate = Resources.Reason + ": " + startdate;
-                return startdate;
+                var reason = HolidayRequestTransaction.AbsenceDescription;
+                if (!string.IsNullOrEmpty(reason))
+                    reason = Resources.Reason + ": " + reason;
+                return reason;
             }
 
         }
