@@ -123,6 +123,7 @@ namespace TimeTracker.Tests
         [Fact]
         public void FlagsAndMonthCountsParseStrictly()
         {
+            new User { InstalledPrjrep = "1", InstalledWo = "1" }.InitUser();
             new Parameters(new() { ["ENABLE_PROJECT_TIME_REPORTING"] = "y", ["ENABLE_WO_TIME_REPORTING"] = "Y", ["NO_OF_MONTHS_FORWARD"] = "x" }).InitAppParameters();
             Assert.False(AppParameterExtensions.IsProjectReportingEnabled);
             Assert.True(AppParameterExtensions.IsWorkOrderReportingEnabled);
