@@ -821,7 +821,7 @@ namespace TimeTracker.Core.Forms
             // it detaches that row from the update handler.
             await _updateHandler.SubmitChangesAsync();
 
-            ClockResult = CreateNewDiaryClockingRow((CalendarDay)_parameters.Single.Day);
+            ClockResult = CreateNewDiaryClockingRow(_parameters.Single.Day);
 
             ClockResult.InDate = OutTime;
             ClockResult.InTime = OutTime;
@@ -835,7 +835,7 @@ namespace TimeTracker.Core.Forms
         {
             // The account date comes from the selected day, not from InTime, so an absence that
             // starts on another day is still booked to this day.
-            ClockResult.AccountDate = (CalendarDay)_parameters.Single.Day;
+            ClockResult.AccountDate = _parameters.Single.Day;
             ClockResult.InDate = InTime.Value.Date;
             ClockResult.InTime = InTime;
             ClockResult.InStamp = InTime ?? DateTime.Now;
@@ -850,7 +850,7 @@ namespace TimeTracker.Core.Forms
 
             if (Note != null)
             {
-                SetNote((CalendarDay)_parameters.Single.Day);
+                SetNote(_parameters.Single.Day);
             }
 
             await ApplyChanges(_parameters.Single);
@@ -864,7 +864,7 @@ namespace TimeTracker.Core.Forms
                 // An existing day note is reused; otherwise a new note row keyed by account date,
                 // company and employee is created. Assigning TimeRegNote attaches it, so the next
                 // submit saves it.
-                TimeRegNote = day.HasNote ? day.TimeRegNotesRow : new TimeRegNotesRow { AccountDate = (CalendarDay)day.Day, CompanyId = day.Employee.CompanyId, EmpNo = day.Employee.EmpNo };
+                TimeRegNote = day.HasNote ? day.TimeRegNotesRow : new TimeRegNotesRow { AccountDate = day.Day, CompanyId = day.Employee.CompanyId, EmpNo = day.Employee.EmpNo };
                 TimeRegNote.NoteText = Note;
             }
         }
@@ -983,9 +983,7 @@ namespace TimeTracker.Core.Forms
 
             if (diaryClockingRow == null)
             {
-                var inDay = (DateTime)(CalendarDay)_parameters.Single.Day;
-
-                diaryClockingRow = CreateNewDiaryClockingRow(inDay);
+                diaryClockingRow = CreateNewDiaryClockingRow(_parameters.Single.Day);
 
                 state = FieldEditState.Add;
             }
@@ -1277,7 +1275,7 @@ namespace TimeTracker.Core.Forms
             var employeeInfo =
            dataContext.EmpDailyScheduleInfos.FirstOrDefault(
                i =>
-                   i.CalDate == (DateTime) ClockResult.AccountDate);
+                   i.CalDate == ClockResult.AccountDate);
 
             if (employeeInfo == null)
             {
