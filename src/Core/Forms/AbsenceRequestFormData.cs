@@ -227,8 +227,8 @@ namespace TimeTracker.Core.Forms
          _absenceTypeLookupField.Command = Command.FromMethod(OnLookupAbsenceType);
          _absenceTypeLookupField.IsRequired = true;
 
-         var onDemandAbsenceDescriptionField     = formBuilder.GetField(i => i.HolidayRequestResult.OnDemandAbsenceTypeId);
-         _onDemandAbsenceTypeLookupField         = formBuilder.AddLookupField(onDemandAbsenceDescriptionField.Name, i => i.OnDemandAbsenceTypeLookup, _uiController, onDemandAbsenceDescriptionField);
+         var onDemandAbsenceTypeIdField          = formBuilder.GetField(i => i.HolidayRequestResult.OnDemandAbsenceTypeId);
+         _onDemandAbsenceTypeLookupField         = formBuilder.AddLookupField(onDemandAbsenceTypeIdField.Name, i => i.OnDemandAbsenceTypeLookup, _uiController, onDemandAbsenceTypeIdField);
          _onDemandAbsenceTypeLookupField.Command = Command.FromMethod(OnLookupOnDemandAbsenceType);
          _onDemandAbsenceTypeLookupField.IsRequired = false;
 

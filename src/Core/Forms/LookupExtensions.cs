@@ -165,9 +165,9 @@ namespace TimeTracker.Core.Forms
             return result.Map(i => i.WorkOrder);
         }
 
-        public async static Task<LookupResult<SalesPartRow>> LookupSalesPartNo(this ILookupService lookupService, IDataHandler dataHandler, string selectedSalesPart, IEnumerable<SalesPartRow> salesPartNo, string selectedContract)
+        public async static Task<LookupResult<SalesPartRow>> LookupSalesPartNo(this ILookupService lookupService, IDataHandler dataHandler, string selectedSalesPart, IEnumerable<SalesPartRow> salesParts, string selectedContract)
         {
-            var items = salesPartNo.OrderBy(i => i.SalesPartNo).Select(i => new WorkOrderSalesPartSummary(i));
+            var items = salesParts.OrderBy(i => i.SalesPartNo).Select(i => new WorkOrderSalesPartSummary(i));
             // The sales part list is not filtered here, so every row passed in is offered.
             var selected = items.FirstOrDefault(i => i.SalesPart.SalesPartNo == selectedSalesPart);
 

@@ -144,8 +144,7 @@ namespace TimeTracker.Core.Forms
 
         protected override async Task<bool> OnDeleteAsync()
         {
-            bool confirm = await this.CanDeleteNote();
-            if (!confirm)
+            if (!await this.CanDeleteItem())
             {
                 return false;
             }
@@ -182,11 +181,9 @@ namespace TimeTracker.Core.Forms
             return true;
         }
 
-        private async Task<bool> CanDeleteNote()
+        private async Task<bool> CanDeleteItem()
         {
-            bool confirmed = await _dialogService.Confirm(null, Resources.DeleteEntryConfirm, Resources.Delete, ConfirmationType.OKCancel);
-
-            return confirmed;
+            return await _dialogService.Confirm(null, Resources.DeleteEntryConfirm, Resources.Delete, ConfirmationType.OKCancel);
         }
 
         protected override Form OnSetupForm()
@@ -261,7 +258,7 @@ namespace TimeTracker.Core.Forms
                 var day = _parameters.Single;
                  
                 row = new TimePersDiaryResultRow();
-                row.AccountDate = (DateTime)(Ifs.Uma.Controls.CalendarControl.CalendarDay)day.Day;
+                row.AccountDate = (DateTime)day.Day;
                 row.CompanyId = day.Employee.CompanyId;
                 row.EmpNo = day.Employee.EmpNo;
                 // Org code stays null when the day has no schedule info.

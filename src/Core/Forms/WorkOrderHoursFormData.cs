@@ -307,7 +307,7 @@ namespace TimeTracker.Core.Forms
 
             var planLineNoField = builder.GetField(builder.Path(x => x.WorkOrderResult.PlanLineNo));
             _workOrderPlanningLookupField = builder.AddLookupField(planLineNoField.Name, x => x.WorkOrderPlanningLookup, _uiController, planLineNoField);
-            _workOrderPlanningLookupField.Command = Command.FromMethod(OnLookupWorkOrderPlaning);
+            _workOrderPlanningLookupField.Command = Command.FromMethod(OnLookupWorkOrderPlanning);
             _workOrderPlanningLookupField.IsRequired = false;
             _workOrderPlanningLookupField.Editability = FieldEditability.ReadOnly;
 
@@ -405,7 +405,7 @@ namespace TimeTracker.Core.Forms
                 _syncMismatch = codingRow != null;
             }
 
-            var insertState = FieldEditState.Edit;
+            var editState = FieldEditState.Edit;
 
             if (row == null)  // create new if null
             {
@@ -421,7 +421,7 @@ namespace TimeTracker.Core.Forms
                     TransactionDate = single.Day,
                 };
 
-                insertState = FieldEditState.Add;  // keep record even if it is "empty" / reverted back to "initial" state
+                editState = FieldEditState.Add;  // keep record even if it is "empty" / reverted back to "initial" state
             }
 
             // Drops changes still pending on the previous row before the new row is attached.
@@ -431,7 +431,7 @@ namespace TimeTracker.Core.Forms
             // Transition edits are always opened in Update state. Otherwise a row that
             // CanEditRecord rejects is Disabled, and a new row goes into Insert state.
             Form.EditState = _parameters.IsTransitionEdit ? FieldEditState.Edit :
-                             _parameters.Single.Parent.CanEditRecord(row) ? insertState : FieldEditState.ReadOnly;
+                             _parameters.Single.Parent.CanEditRecord(row) ? editState : FieldEditState.ReadOnly;
 
             // Runs after the line above, so a day whose EnableDayEditOptions is false is always
             // Disabled, even for transition edits or rows that CanEditRecord allows.
@@ -456,14 +456,14 @@ namespace TimeTracker.Core.Forms
                     return;
                 // _MaintOrg is passed but is never assigned in this class, so it keeps its default
                 // value.
-                var selectedItem = await _lookupService.LookupWorkOrder(_data, WorkOrderResult.WoNo, _parameters.Single.WorkOrderRows, _roamingProfile, _MaintOrg);
-                if (!selectedItem.Canceled)
+                var result = await _lookupService.LookupWorkOrder(_data, WorkOrderResult.WoNo, _parameters.Single.WorkOrderRows, _roamingProfile, _MaintOrg);
+                if (!result.Canceled)
                 {
-                    if (selectedItem.Item != null)
+                    if (result.Item != null)
                     {
-                        WorkOrderResult.WoNo = selectedItem.Item.WoNo;
-                        WorkOrderResult.WoDesc = selectedItem.Item.WoDesc;
-                        _WoNo = selectedItem.Item.WoNo;
+                        WorkOrderResult.WoNo = result.Item.WoNo;
+                        WorkOrderResult.WoDesc = result.Item.WoDesc;
+                        _WoNo = result.Item.WoNo;
                     }
                     else
                     {
@@ -487,13 +487,13 @@ namespace TimeTracker.Core.Forms
                 if (WorkOrderResult == null)
                     return;
                 // Filters by the row's current work order number, none counting as 0.
-                var selectedItem = await _lookupService.LookupWorkOrderTask(_data, WorkOrderResult.TaskSeq, _parameters.Single.WorkOrderTaskRows, WorkOrderResult.WoNo ?? 0);
-                if (!selectedItem.Canceled)
+                var result = await _lookupService.LookupWorkOrderTask(_data, WorkOrderResult.TaskSeq, _parameters.Single.WorkOrderTaskRows, WorkOrderResult.WoNo ?? 0);
+                if (!result.Canceled)
                 {
-                    if (selectedItem.Item != null)
+                    if (result.Item != null)
                     {
-                        WorkOrderResult.TaskSeq = selectedItem.Item.TaskSeq;
-                        WorkOrderResult.TaskDesc = selectedItem.Item.TaskDesc;
+                        WorkOrderResult.TaskSeq = result.Item.TaskSeq;
+                        WorkOrderResult.TaskDesc = result.Item.TaskDesc;
                     }
                     else
                     {
@@ -513,13 +513,13 @@ namespace TimeTracker.Core.Forms
             if (WorkOrderResult == null)
                 return;
             // _contract is passed but is never assigned in this class.
-            var selectedItem = await _lookupService.LookupSalesPartNo(_data, WorkOrderResult.SalesPartNo, _parameters.Single.SalesPartRows, _contract);
+            var result = await _lookupService.LookupSalesPartNo(_data, WorkOrderResult.SalesPartNo, _parameters.Single.SalesPartRows, _contract);
             // Unlike the work order and task lookups, a completed lookup with no item leaves the
             // current value unchanged.
-            if (!selectedItem.Canceled && selectedItem.Item != null)
+            if (!result.Canceled && result.Item != null)
             {
-                WorkOrderResult.SalesPartNo = selectedItem.Item.SalesPartNo;
-                WorkOrderResult.SalesPartDesc = selectedItem.Item.Description;
+                WorkOrderResult.SalesPartNo = result.Item.SalesPartNo;
+                WorkOrderResult.SalesPartDesc = result.Item.Description;
             }
         }
 
@@ -527,41 +527,41 @@ namespace TimeTracker.Core.Forms
         {
             if (WorkOrderResult == null)
                 return;
-            var selectedItem = await _lookupService.LookupResourceGroup(_data, WorkOrderResult.ResourceGroup, _parameters.Single.ResourceGroupRows);
-            if (!selectedItem.Canceled && selectedItem.Item != null)
+            var result = await _lookupService.LookupResourceGroup(_data, WorkOrderResult.ResourceGroup, _parameters.Single.ResourceGroupRows);
+            if (!result.Canceled && result.Item != null)
             {
-                WorkOrderResult.ResourceGroupSeq = selectedItem.Item.ResourceParentSeq;
-                WorkOrderResult.ResourceGroupDesc = selectedItem.Item.ResourceGroupDescription;
-                WorkOrderResult.ResourceGroup = selectedItem.Item.ResourceGroup;
+                WorkOrderResult.ResourceGroupSeq = result.Item.ResourceParentSeq;
+                WorkOrderResult.ResourceGroupDesc = result.Item.ResourceGroupDescription;
+                WorkOrderResult.ResourceGroup = result.Item.ResourceGroup;
             }
         }
-        private async void OnLookupWorkOrderPlaning()
+        private async void OnLookupWorkOrderPlanning()
         {
             if (WorkOrderResult == null)
                 return;
             // Filters by the row's current work order number.
-            var selectedItem = await _lookupService.LookupWorkOrderPlanning(_data, WorkOrderResult.PlanLineNo, _parameters.Single.WorkOrderPlanningRows, WorkOrderResult.WoNo ?? 0);
-            if (!selectedItem.Canceled && selectedItem.Item != null)
+            var result = await _lookupService.LookupWorkOrderPlanning(_data, WorkOrderResult.PlanLineNo, _parameters.Single.WorkOrderPlanningRows, WorkOrderResult.WoNo ?? 0);
+            if (!result.Canceled && result.Item != null)
             {
                 // Picking a planning line also overwrites the work order, task, sales part and
                 // task resource sequence. The work order and task descriptions are not updated,
                 // and _WoNo is not set.
-                WorkOrderResult.PlanLineNo = selectedItem.Item.PlanLineNo;
-                WorkOrderResult.WoNo = selectedItem.Item.WoNo;
-                WorkOrderResult.TaskSeq = selectedItem.Item.TaskSeq;
-                WorkOrderResult.SalesPartNo = selectedItem.Item.SalesPartNo;
+                WorkOrderResult.PlanLineNo = result.Item.PlanLineNo;
+                WorkOrderResult.WoNo = result.Item.WoNo;
+                WorkOrderResult.TaskSeq = result.Item.TaskSeq;
+                WorkOrderResult.SalesPartNo = result.Item.SalesPartNo;
                 // TaskResourceSeq is set to the plan line number.
-                WorkOrderResult.TaskResourceSeq = selectedItem.Item.PlanLineNo;
+                WorkOrderResult.TaskResourceSeq = result.Item.PlanLineNo;
             }
         }
         private async void OnLookupWorkOrderTimeType()
         {
             if (WorkOrderResult == null)
                 return;
-            var selectedItem = await _lookupService.LookupTimeType(_data, WorkOrderResult.TimeTypeId, _parameters.Single.WorkOrderTimeTypeRows);
-            if (!selectedItem.Canceled && selectedItem.Item != null)
+            var result = await _lookupService.LookupTimeType(_data, WorkOrderResult.TimeTypeId, _parameters.Single.WorkOrderTimeTypeRows);
+            if (!result.Canceled && result.Item != null)
             {
-                WorkOrderResult.TimeTypeId = selectedItem.Item.TimeTypeId;
+                WorkOrderResult.TimeTypeId = result.Item.TimeTypeId;
             }
         }
     }
