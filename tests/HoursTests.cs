@@ -48,7 +48,7 @@ namespace TimeTracker.Tests
             ctx.ProjectActivities.Attach(new ProjectActivityRow { ActivitySeq = 100005, ActivityNo = "A300", Company = "WLT", Description = "Floor plan design", ProjectId = "P1001", SubProjectId = "10", ReportCostCode = "LABOUR", ShortName = "LAYOUT" });
             ctx.SubmitChanges(false);
             await t.Refresh();
-            Assert.Equal(t.DayVm(13).ProjectActivities.First(i => i.ShortName == "DESIGN").ActivityLinkPsuedoId, t.DayVm(13).ProjectTransactions.Single().ActivityLinkPsuedoId);
+            Assert.Equal(t.DayVm(13).ProjectActivities.First(i => i.ShortName == "DESIGN").ActivityLinkPseudoId, t.DayVm(13).ProjectTransactions.Single().ActivityLinkPseudoId);
         }
 
         [Fact]

@@ -406,7 +406,7 @@ namespace TimeTracker.Core
             var key = 0;
             foreach (var item in ProjectActivities)
             {
-                item.ActivityLinkPsuedoId = key++;
+                item.ActivityLinkPseudoId = key++;
             }
 
             foreach (var item in ProjectTransactions)
@@ -417,7 +417,7 @@ namespace TimeTracker.Core
                                                               && i.ReportCostCode == item.ReportCostCode);
                 if (matchingActivity != null)
                 {
-                    item.ActivityLinkPsuedoId = matchingActivity.ActivityLinkPsuedoId;
+                    item.ActivityLinkPseudoId = matchingActivity.ActivityLinkPseudoId;
                 }
             }
         }

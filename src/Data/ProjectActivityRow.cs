@@ -15,7 +15,7 @@ namespace TimeTracker.Data
         /// Not a column, so it is never stored; Int32.MinValue marks it as unassigned until set in
         /// memory.
         /// </summary>
-        public int ActivityLinkPsuedoId { get; set; } = Int32.MinValue;
+        public int ActivityLinkPseudoId { get; set; } = Int32.MinValue;
 
         private string _activityNo;
 

@@ -19,7 +19,7 @@ namespace TimeTracker.Data
         /// Not a column and kept in memory only; Int32.MinValue means no activity link has been
         /// assigned.
         /// </summary>
-        public int ActivityLinkPsuedoId { get; set; } = Int32.MinValue;
+        public int ActivityLinkPseudoId { get; set; } = Int32.MinValue;
 
 		/// <summary>
 		/// Calendar day of AccountDate with the time dropped; a null AccountDate yields

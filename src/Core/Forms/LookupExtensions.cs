@@ -16,14 +16,14 @@ namespace TimeTracker.Core.Forms
     /// </summary>
     public static class LookupExtensions
     {
-        public async static Task<LookupResult<ProjectActivityRow>> LookupProjectActivity(this ILookupService lookupService,IDataHandler dataHandler,int selectedPsuedoId, IEnumerable<ProjectActivityRow> activities)
+        public async static Task<LookupResult<ProjectActivityRow>> LookupProjectActivity(this ILookupService lookupService,IDataHandler dataHandler,int selectedPseudoId, IEnumerable<ProjectActivityRow> activities)
         {
             // The primary sort key is also the group key below, so each group's rows sit together
             // and are then ordered by sub project, activity number and report cost name.
             var items = activities.OrderBy(i => i.Description).ThenBy(i =>i.SubProjDesc).ThenBy(i => i.ActivityNo).ThenBy(i => i.ReportCostName).Select(i => new ProjectActivitySummary(i));
-            // Matching is on ActivityLinkPsuedoId; if no row has that id, selected is null and the
+            // Matching is on ActivityLinkPseudoId; if no row has that id, selected is null and the
             // lookup opens with nothing pre-selected.
-            var selected = items.FirstOrDefault(i => i.ProjectActivity.ActivityLinkPsuedoId == selectedPsuedoId);
+            var selected = items.FirstOrDefault(i => i.ProjectActivity.ActivityLinkPseudoId == selectedPseudoId);
 
             var request = new LookupRequest<ProjectActivitySummary>(
                 TimeTracker.Localisation.Resources.ProjectActivity,

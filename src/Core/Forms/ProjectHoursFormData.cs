@@ -87,9 +87,9 @@ namespace TimeTracker.Core.Forms
             {
                 if (this.ProjectResult != null)
                 {
-                    // When no activity matches the row's ActivityLinkPsuedoId, FirstOrDefault
+                    // When no activity matches the row's ActivityLinkPseudoId, FirstOrDefault
                     // yields null and that null is wrapped in the summary.
-                    return new ProjectActivitySummary(this._parameters.Single.ProjectActivities.FirstOrDefault(i => i.ActivityLinkPsuedoId == ProjectResult.ActivityLinkPsuedoId));
+                    return new ProjectActivitySummary(this._parameters.Single.ProjectActivities.FirstOrDefault(i => i.ActivityLinkPseudoId == ProjectResult.ActivityLinkPseudoId));
                 }
                 else
                 {
@@ -313,14 +313,14 @@ namespace TimeTracker.Core.Forms
             if (this.ProjectResult == null)
                 return;
 
-            var result = await this._lookupService.LookupProjectActivity(this._data, this.ProjectResult.ActivityLinkPsuedoId, this._parameters.Single.ProjectActivities);
+            var result = await this._lookupService.LookupProjectActivity(this._data, this.ProjectResult.ActivityLinkPseudoId, this._parameters.Single.ProjectActivities);
             // A canceled lookup leaves the row untouched; a confirmed lookup with no item clears
             // every activity and project field.
             if (!result.Canceled)
             {
                 if (result.Item != null)
                 {
-                    ProjectResult.ActivityLinkPsuedoId = result.Item.ActivityLinkPsuedoId;
+                    ProjectResult.ActivityLinkPseudoId = result.Item.ActivityLinkPseudoId;
                     ProjectResult.ActivityDesc = result.Item.Description;
                     ProjectResult.ActivityShortName = result.Item.ShortName;
                     ProjectResult.ProjectId = result.Item.ProjectId;
@@ -334,7 +334,7 @@ namespace TimeTracker.Core.Forms
                 {
                     // Int32.MinValue marks that no activity is linked; the other fields are nulled
                     // so no details from the previous activity remain.
-                    ProjectResult.ActivityLinkPsuedoId = Int32.MinValue;
+                    ProjectResult.ActivityLinkPseudoId = Int32.MinValue;
                     ProjectResult.ActivityDesc = null;
                     ProjectResult.ActivityShortName = null;
                     ProjectResult.ProjectId = null;
